@@ -1,0 +1,18 @@
+using System;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+using Steamworks;
+namespace Cast_Of_The_Seven_Godsends
+{
+    static class SteamAchievs
+    {
+        public static void SetAchiev(string achievName)
+        {
+            try
+            {
+                SteamUserStats.SetAchievement(achievName);
+            }
+            catch (Exception e) { var k = e.ToString(); }// devo prevenire crash quando steam non è attivo
+        }
+    }
+}
