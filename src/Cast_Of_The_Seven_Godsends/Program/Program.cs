@@ -1,0 +1,9 @@
+namespace Cast_Of_The_Seven_Godsends
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+        }
+    }
+}
