@@ -4,6 +4,8 @@ namespace Cast_Of_The_Seven_Godsends
     {
         static void Main(string[] args)
         {
+            using (Game1 game = new Game1())
+                game.Run();
         }
     }
 }

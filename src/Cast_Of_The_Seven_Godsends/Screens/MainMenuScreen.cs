@@ -343,7 +343,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             try
             {
-                Process.Start("http://store.steampowered.com/app/STEAM_APP_ID");
+                Process.Start(new ProcessStartInfo("http://store.steampowered.com/app/STEAM_APP_ID") { UseShellExecute = true });
                 ScreenManager.Game.Exit();
             }
             catch (Exception)

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Cast_Of_The_Seven_Godsends.Tests
+{
+    // One Game1 (the program's own, run the tests under xvfb-run) for every [Collection("Game")] test class, on its own thread: do all game work in
+    // fx.Run(...), step frames with fx.Step(frames, keys held) / fx.Press(keys), pad input via fx.Game.screenManager.input.injectedGamePad.
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    public class GameFixture : IDisposable
+    {
+        public Game1 Game;
+        public ScreenManager Screens { get { return Game.screenManager; } }
+        public TimeSpan FrameTime = TimeSpan.FromSeconds(1.0 / 60);
+
+        BlockingCollection<System.Action> work = new BlockingCollection<System.Action>();
+        TimeSpan totalTime;
+        string settings;
+        static MethodInfo doUpdate = typeof(Game).GetMethod("DoUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
+        static MethodInfo doDraw = typeof(Game).GetMethod("DoDraw", BindingFlags.Instance | BindingFlags.NonPublic);
+        static FieldInfo shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic);
+        // MonoGame DesktopGL's list of keys down, which Keyboard.GetState() reads.
+        static FieldInfo keysDown = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+
+        public GameFixture()
+        {
+            Thread thread = new Thread(() => { foreach (System.Action a in work.GetConsumingEnumerable()) a(); });
+            thread.IsBackground = true;
+            thread.Start();
+            settings = File.ReadAllText(GameScreen.SettingsPath);
+            Run(() => { Game = new Game1(); Game.RunOneFrame(); });
+        }
+
+        public T Run<T>(Func<T> f)
+        {
+            T result = default(T);
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() => { try { result = f(); } catch (Exception e) { error = e; } done.Set(); });
+                done.Wait();
+            }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+            return result;
+        }
+
+        public void Run(System.Action a)
+        {
+            Run(() => { a(); return 0; });
+        }
+
+        /// <summary>Runs frames (update and draw, FrameTime each) with the given keys held down.</summary>
+        public void Step(int frames, params Keys[] keys)
+        {
+            Run(() =>
+            {
+                List<Keys> down = (List<Keys>)keysDown.GetValue(null);
+                if (down == null)
+                    keysDown.SetValue(null, down = new List<Keys>());
+                down.Clear();
+                down.AddRange(keys);
+                for (int i = 0; i < frames; i++)
+                {
+                    totalTime += FrameTime;
+                    GameTime gameTime = new GameTime(totalTime, FrameTime);
+                    doUpdate.Invoke(Game, new object[] { gameTime });
+                    doDraw.Invoke(Game, new object[] { gameTime });
+                }
+            });
+        }
+
+        /// <summary>Presses and releases keys, then lets transitions finish.</summary>
+        public void Press(params Keys[] keys)
+        {
+            Step(1, keys);
+            Step(40);
+        }
+
+        /// <summary>Whether Game.Exit was called (the game keeps running: the fixture never ticks the game's own loop).</summary>
+        public bool ExitRequested
+        {
+            get { return (bool)shouldExit.GetValue(Game); }
+            set { shouldExit.SetValue(Game, value); }
+        }
+
+        public T Top<T>() where T : GameScreen
+        {
+            GameScreen[] screens = Screens.GetScreens();
+            return screens.Length == 0 ? null : screens[screens.Length - 1] as T;
+        }
+
+        /// <summary>A fresh main menu as the only screen, and the shipped settings file.</summary>
+        internal MainMenuScreen ToMainMenu()
+        {
+            Run(() =>
+            {
+                foreach (GameScreen screen in Screens.GetScreens())
+                    Screens.RemoveScreen(screen);
+                File.WriteAllText(GameScreen.SettingsPath, settings);
+                Screens.isPaused = Screens.mustUnloadAndReturnToMainMenu = false;
+                Screens.input.injectedGamePad = null;
+                ExitRequested = false;
+                Screens.AddScreen(new MainMenuScreen(), null);
+            });
+            Step(40);
+            return Top<MainMenuScreen>();
+        }
+
+        public void Dispose()
+        {
+            Run(() => { File.WriteAllText(GameScreen.SettingsPath, settings); Game.Dispose(); });
+            work.CompleteAdding();
+        }
+    }
+}
