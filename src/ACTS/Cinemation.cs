@@ -107,6 +107,26 @@ namespace Cast_Of_The_Seven_Godsends
             }
         }
 
+        public void Add(Animation animation, Vector2 position, AnimationPlayer sprite, int facing, float scale, Color color)
+        {
+            Add(animation, position, sprite, facing, scale, color, 0f);
+        }
+
+        public void Add(Animation animation, Vector2 position, Vector2 origin, AnimationPlayer sprite, int facing, float scale, Color color)
+        {
+            Add(animation, position, origin, sprite, facing, scale, color, 0f);
+        }
+
+        public void Add(Animation animation, Vector2 position, AnimationPlayer sprite, int facing, float scale)
+        {
+            Add(animation, position, sprite, facing, scale, Color.White, 0f);
+        }
+
+        public void Add(Animation animation, Vector2 position, AnimationPlayer sprite, int facing)
+        {
+            Add(animation, position, sprite, facing, 1f, Color.White, 0f);
+        }
+
         public void SetUp()
         {
             foreach (AnimationStruct animationOBJ in animationList)

@@ -26,6 +26,10 @@ namespace Cast_Of_The_Seven_Godsends
         public static SoundEffectInstance EndOfLevelPointSoundInstance;
         public static SoundEffectInstance FireBulletHitSoundInstance;
 
+        public static SoundEffect CommonEnemyBulletSound2;
+        public static SoundEffectInstance CommonBossStepSoundInstance, CommonEnemyBulletSoundInstance, CommonEnemyBulletSound2Instance, CommonEnemyBulletSound3Instance;
+        public static SoundEffectInstance ElecBulletHitSoundInstance, IceBulletHitSoundInstance, IceFrozenSoundInstance;
+
         public static int soundHitCounter = 0;
         public static int soundMissCounter = 0;
 
@@ -72,6 +76,14 @@ namespace Cast_Of_The_Seven_Godsends
             FuocoBulletHitSound = content.Load<SoundEffect>("Sounds/Weapons/Fire_Hit");
             FireBulletHitSoundInstance = FuocoBulletHitSound.CreateInstance();
             SplatBulletHitSound = content.Load<SoundEffect>("Sounds/Weapons/Splat");
+            CommonBossStepSoundInstance = content.Load<SoundEffect>("Sounds/Enemies/Common/BossStep").CreateInstance();
+            CommonEnemyBulletSoundInstance = content.Load<SoundEffect>("Sounds/Enemies/Common/EnemyBullet").CreateInstance();
+            CommonEnemyBulletSound2 = content.Load<SoundEffect>("Sounds/Enemies/Common/EnemyBullet2");
+            CommonEnemyBulletSound2Instance = CommonEnemyBulletSound2.CreateInstance();
+            CommonEnemyBulletSound3Instance = content.Load<SoundEffect>("Sounds/Enemies/Common/EnemyBullet3").CreateInstance();
+            ElecBulletHitSoundInstance = content.Load<SoundEffect>("Sounds/Weapons/ElecHit").CreateInstance();
+            IceBulletHitSoundInstance = content.Load<SoundEffect>("Sounds/Weapons/IceHit").CreateInstance();
+            IceFrozenSoundInstance = content.Load<SoundEffect>("Sounds/Weapons/IceFrozen").CreateInstance();
             // puts all the WeaponAudioData in the Audio Lists, in 20 copies
             soundInstances = new List<WeaponAudio>();
 

@@ -126,6 +126,21 @@ namespace Cast_Of_The_Seven_Godsends
             }
         }
 
+        public void Add(StringBuilder output, float scale, Vector2 position, float maxTime, Color color, bool mustFadeColor, int facing)
+        {
+            Add(output, scale, position, maxTime, color, mustFadeColor, facing, false);
+        }
+
+        public void Add(StringBuilder output, float scale, Vector2 position, float maxTime, Color color, bool mustFadeColor)
+        {
+            Add(output, scale, position, maxTime, color, mustFadeColor, 1, false);
+        }
+
+        public void Add(StringBuilder output, float scale, Vector2 position, float maxTime, Color color)
+        {
+            Add(output, scale, position, maxTime, color, true, 1, false);
+        }
+
         public void Add(StringBuilder output, float scale, Vector2 position, bool isInFront, float speed, float maxTime, Color color, bool mustFadeColor)
         {
             if (output.Length != 0)
