@@ -144,6 +144,8 @@ namespace Cast_Of_The_Seven_Godsends
 
         public abstract bool hasAdditiveWeapons();
         public abstract void ShutSounds();
+        public virtual bool hasHitForce() { return false; }
+        public virtual float hitForce() { return 0f; }
 
         #endregion
         

@@ -32,6 +32,7 @@ namespace Cast_Of_The_Seven_Godsends
         public FamiglioMorte FamiglioMorte;
         public FamiglioDraghetto FamiglioDraghetto;
         public FamiglioGazza FamiglioGazza;
+        public FamiglioBlackDemon FamiglioBlackDemon;
 
         public bool isOmbraShooting = false;
         public bool isOmbraResetPosition = false;
@@ -888,6 +889,7 @@ namespace Cast_Of_The_Seven_Godsends
             this.FamiglioMorte = new FamiglioMorte(cm, new Vector2(position.X + 60 + 70 * (-direction), position.Y), weaponManager);
             this.FamiglioDraghetto = new FamiglioDraghetto(cm, new Vector2(position.X + 60 + 70 * (-direction), position.Y), weaponManager);
             this.FamiglioGazza = new FamiglioGazza(cm, new Vector2(position.X + 60 + 70 * (-direction), position.Y));
+            this.FamiglioBlackDemon = new FamiglioBlackDemon(cm, new Vector2(position.X + 60 + 70 * (-direction), position.Y), weaponManager);
 
             Arma = new List<Weapon>(30);
         }
@@ -1340,6 +1342,7 @@ namespace Cast_Of_The_Seven_Godsends
             this.FamiglioMorte.Deactivate();
             this.FamiglioDraghetto.Deactivate();
             this.FamiglioGazza.Deactivate();
+            this.FamiglioBlackDemon.Deactivate();
             timeToDraghetto = 0f;
             hasMagicMarble = false;
             magicMarbleWear = 0;
@@ -1450,6 +1453,12 @@ namespace Cast_Of_The_Seven_Godsends
                     timeToGazza = 0f;
                     this.FamiglioGazza.Deactivate();
                 }
+            }
+            if (this.FamiglioBlackDemon.isActive)
+            {
+                posFamiglioBlackDemon.X = position.X + 33 - 120 * direction;
+                posFamiglioBlackDemon.Y = position.Y - 150;
+                this.FamiglioBlackDemon.Update(posFamiglioBlackDemon, facing, isRunning, isJumping, isOnGround, gameTime, audio);
             }
             if (this.FamiglioDraghetto.isActive)
             {
@@ -3093,6 +3102,8 @@ namespace Cast_Of_The_Seven_Godsends
                 this.FamiglioMorte.Draw(gameTime, spriteBatch, isGameAnimatingSprites);
                 this.FamiglioMorte.DrawWeapons(gameTime, spriteBatch, isGameAnimatingSprites);
             }
+            if (this.FamiglioBlackDemon.isActive)
+                this.FamiglioBlackDemon.Draw(gameTime, spriteBatch, isGameAnimatingSprites);
             if (this.FamiglioGazza.isActive)
             {
                 if (timeToGazza > maxTimeToGazza - 2)
