@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
+using Cast_Of_The_Seven_Godsends.Enemies;
 
 namespace Cast_Of_The_Seven_Godsends
 {

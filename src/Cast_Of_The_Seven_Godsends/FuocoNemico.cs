@@ -7,11 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Cast_Of_The_Seven_Godsends;
-using Cast_Of_The_Seven_Godsends.Players;
-using Cast_Of_The_Seven_Godsends.Levels;
-using Cast_Of_The_Seven_Godsends.WeaponManager;
-using Cast_Of_The_Seven_Godsends.Cutscenes;
-using Cast_Of_The_Seven_Godsends.LevelBonusFiles;
 namespace Cast_Of_The_Seven_Godsends.Enemies
 {
     class FuocoNemico : Enemy

@@ -144,7 +144,7 @@ namespace Cast_Of_The_Seven_Godsends
         Vector2 godBlackPosition;
 
 
-        SpriteEffects sfxAngelo1 = SpriteEffects.FlipHorizontal;
+        SpriteEffects sfxAngelo1 = SpriteEffects.FlipHorizontally;
 
         
         double angleFire;
@@ -1199,7 +1199,7 @@ namespace Cast_Of_The_Seven_Godsends
             SpriteEffects s = SpriteEffects.None;
             if (kandar.facing == -1)
             {
-                s = SpriteEffects.FlipHorizontal;
+                s = SpriteEffects.FlipHorizontally;
             }
             sb.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
@@ -1341,14 +1341,14 @@ namespace Cast_Of_The_Seven_Godsends
                     if (mustDrawAngelo)
                     {
                         spriteAngelo1.Draw(gt, sb, angelo1Position, 0.0f, 1.2f, sfxAngelo1, colorFade, true);
-                        spriteAngelo2.Draw(gt, sb, angelo2Position, 0.0f, 1.2f, SpriteEffects.FlipHorizontal, colorFade, true);
+                        spriteAngelo2.Draw(gt, sb, angelo2Position, 0.0f, 1.2f, SpriteEffects.FlipHorizontally, colorFade, true);
                     }
                     if (mustDrawLord)
                         spriteLord.Draw(gt, sb, lordPosition, 0.0f, 1.2f, SpriteEffects.None, colorFade, true);
                     if (mustDrawMago)
                     {
                         if (sceneNumber != 2)
-                            spriteMago.Draw(gt, sb, magoPosition, 0.0f, 1.4f, SpriteEffects.FlipHorizontal, colorFade, true);
+                            spriteMago.Draw(gt, sb, magoPosition, 0.0f, 1.4f, SpriteEffects.FlipHorizontally, colorFade, true);
                         else
                             spriteMago.Draw(gt, sb, magoPosition, 0.0f, 1.4f, SpriteEffects.None, colorFade, true);
                     }
@@ -1357,7 +1357,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (cutScNumber == 8)
                     {
                         if (mustDrawBebe)
-                            spriteBebe.Draw(gt, sb, bebePosition, 0.0f, SpriteEffects.FlipHorizontal, colorFade, true);
+                            spriteBebe.Draw(gt, sb, bebePosition, 0.0f, SpriteEffects.FlipHorizontally, colorFade, true);
                     }
 
 

@@ -5,15 +5,8 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using Cast_Of_The_Seven_Godsends.Players;
-using Cast_Of_The_Seven_Godsends.Levels.LevelCreator;
 using Cast_Of_The_Seven_Godsends.Enemies;
 using Microsoft.Xna.Framework.Graphics;
-using Cast_Of_The_Seven_Godsends.Cutscenes;
-using Cast_Of_The_Seven_Godsends.WeaponManager;
-using Cast_Of_The_Seven_Godsends.LevelBonusFiles;
-using ScrollsModsXnaResource;
-using Cast_Of_The_Seven_Godsends.LightingStuffs;
 using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Cast_Of_The_Seven_Godsends
