@@ -416,7 +416,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (directionY == 0) directionY = 1;
             hitPoints = 500;
             if (difficulty == Difficulty.Easy) hitPoints = 500;
-            if (difficulty >= Difficulty.Veteran) hitPoints = 1000;
+            if (difficulty >= Difficulty.Hard) hitPoints = 1000;
             isHitting = false;
             isFreezed = false;
             vFrz = -4;
@@ -541,7 +541,7 @@ namespace Cast_Of_The_Seven_Godsends
                 fballShot[i].StartUp(vectorShot);
                 fballShot[i].speed = 14;
                 if (difficulty == Difficulty.Easy) fballShot[i].speed = 12;
-                if (difficulty >= Difficulty.Veteran) fballShot[i].speed = 16;
+                if (difficulty >= Difficulty.Hard) fballShot[i].speed = 16;
                 if (isPoisoned) fballShot[i].speed /= 2f;
                 fballShot[i].scale = 1.01f;
                 fballShot[i].isRotatingFollowingAim = true;
