@@ -12,7 +12,7 @@ using Xunit;
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
     // One Game1 (the program's own, run the tests under xvfb-run) for every [Collection("Game")] test class, on its own thread: do all game work in
-    // fx.Run(...), step frames with fx.Step(frames, keys held) / fx.Press(keys), pad input via fx.Game.screenManager.input.injectedGamePad.
+    // fx.Run(...), step frames with fx.Step(frames, keys held; draws every 30th and the last frame) / fx.Press(keys), pad input via fx.Game.screenManager.input.injectedGamePad.
     [CollectionDefinition("Game")]
     public class GameCollection : ICollectionFixture<GameFixture> { }
 
@@ -74,7 +74,9 @@ namespace Cast_Of_The_Seven_Godsends.Tests
                     totalTime += FrameTime;
                     GameTime gameTime = new GameTime(totalTime, FrameTime);
                     doUpdate.Invoke(Game, new object[] { gameTime });
-                    doDraw.Invoke(Game, new object[] { gameTime });
+                    // Drawing is slow on a software renderer: every 30th frame and the last.
+                    if (i % 30 == 29 || i == frames - 1)
+                        doDraw.Invoke(Game, new object[] { gameTime });
                 }
             });
         }
