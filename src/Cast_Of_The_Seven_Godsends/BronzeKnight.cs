@@ -250,7 +250,7 @@ namespace Cast_Of_The_Seven_Godsends
                 hitPoints = 80;
                 speed = 35;                
             }
-            if (diff >= Difficulty.Deiodding)
+            if (diff >= Difficulty.Hard)
             {
                 hitPoints = 220;
             }

@@ -189,17 +189,17 @@ namespace Cast_Of_The_Seven_Godsends
                 position = new Vector2(28000f, -1250f);
                 else position = new Vector2(27800f, -1250f);
             }
-            if (difficulty >= Difficulty.Dark)
+            if (difficulty >= Difficulty.Hard)
                 maxTimeToShot = 0.95f;
             facing = -1;
             direction = -1;
             hitPoints = 370;
-            if (difficulty >= Difficulty.Dark)
+            if (difficulty >= Difficulty.Hard)
                 hitPoints = 450;
             if (level == 6)
             {
                 hitPoints = 200;
-                if (difficulty >= Difficulty.Dark)
+                if (difficulty >= Difficulty.Hard)
                     hitPoints = 250;
             }
             if (difficulty == Difficulty.Easy)

@@ -74,7 +74,7 @@ namespace Cast_Of_The_Seven_Godsends
             segaSound = cm.Load<SoundEffect>("Sounds/Enemies/Vari/segaCircolare");
             segaSoundEffectInstance = segaSound.CreateInstance();
             hitCircle = new Circle(0, 0, 40, Color.Blue);
-            if (diff >= Difficulty.disfida)
+            if (diff >= Difficulty.Hard)
                 hitCircle = new Circle(0, 0, 50, Color.Blue);
         }
 

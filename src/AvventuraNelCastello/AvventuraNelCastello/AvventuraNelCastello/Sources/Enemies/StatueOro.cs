@@ -125,9 +125,9 @@ namespace Cast_Of_The_Seven_Godsends
             spriteArmDx.FrameIndex = 0; spriteArmSx.FrameIndex = 0;
             armDxDir = 1; armSxDir = 1; timerArmDx = 0; timerArmSx = 0; minRandomTime = 1;
             maxRandomTime = 5; 
-            if (difficulty >= Difficulty.disfida)
+            if (difficulty >= Difficulty.Hard)
                 maxRandomTime = 2;
-            if (difficulty >= Difficulty.disfida)
+            if (difficulty >= Difficulty.Hard)
                 minRandomTime = 0;
             maxTimerArmDx = n.Next(minRandomTime, maxRandomTime) + (float)n.NextDouble(); maxTimerArmSx = n.Next(minRandomTime, maxRandomTime) + (float)n.NextDouble();
             if (maxTimerArmSx <= 0.25f) maxTimerArmSx = 0.25f; if (maxTimerArmDx <= 0.25f) maxTimerArmDx = 0.25f;
