@@ -2,12 +2,14 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Cast_Of_The_Seven_Godsends
 {
     /// <summary>
     /// The gameplay screen, opened by Play Game through LoadingScreen. Esc (Start) opens the pause menu, whose Quit brings back the main menu.
-    /// It loads the level with Level.FromFile and draws its layers through a camera; its player and enemies come later.
+    /// It loads level 1 and Kandar with the managers he needs (Engine drives him, his weapons and the enemies), and draws them through a camera that follows him.
     /// </summary>
     class Main : GameScreen
     {
@@ -16,17 +18,31 @@ namespace Cast_Of_The_Seven_Godsends
         ContentManager content;
 
         int levelNumber = 1;
+        float levelPosition = 1f;
         Level level;
         GroundTile[] groundsWalls, grounds, groundsHalf1, groundsHalf2;
         AlphaTestEffect alphaEffect;
 
+        internal Player player;
+        internal Engine engine;
+        internal EnemyManager enemies;
+        internal LevelEventManager levelEvents;
+        internal LevelBonusManager levelBonus;
+        internal AudioManager audio;
+        Cinemation cine;
+        TextPointDraw txt;
+        ImageViewer imageViewer;
+        LightingManager fulmini;
+        StatusBar statusBar;
+        CharacterDialogScene charDialog;
+
+        // The level's countdown (Engine counts what is left into the score at the level end).
+        int passedSeconds = 0, timeMainMinutes = 5;
+
         // Camera: the world top-left of the screen, kept within the level's limits.
-        Vector2 cameraPosition;
+        internal Vector2 cameraPosition;
         float zoom = 1f;
         float minCameraPositionX = 0, maxCameraPositionX = 27000, minCameraPositionY = -2100, maxCameraPositionY = 200;
-
-        // Where Kandar starts (Player.SetUp puts him there).
-        Vector2 kandarPosition = new Vector2(509, 300);
 
         #endregion
 
@@ -42,16 +58,50 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (content == null)
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
+            Game game = ScreenManager.Game;
+            GraphicsDevice device = ScreenManager.GraphicsDevice;
 
-            level = Level.FromFile(string.Format("Content/Levels/Livello{0}/Livello{0}.xml", levelNumber), levelNumber, content, ScreenManager.GraphicsDevice,
+            Art.Load(content);
+            WeaponAudioManager.Load(content);
+            Accelerometer.Initialize();
+            audio = new AudioManager { musicOn = GameScreen.musicOn, soundOn = GameScreen.sfxOn };
+
+            level = Level.FromFile(string.Format("Content/Levels/Livello{0}/Livello{0}.xml", levelNumber), levelNumber, content, device,
                 ref groundsWalls, ref grounds, ref groundsHalf1, ref groundsHalf2, ScreenManager, ScreenManager.Font20);
             level.SetMobilePlatforms(level, ref grounds);
-            alphaEffect = new AlphaTestEffect(ScreenManager.GraphicsDevice);
-            FollowCamera(kandarPosition);
+            alphaEffect = new AlphaTestEffect(device);
+
+            player = new Player(content, new Vector2(509, 300), ScreenManager, ScreenManager.Font20, JumpButton, ShotButton, JumpKey, ShotKey);
+            player.SetUp();
+            engine = new Engine(content);
+            engine.SetUp();
+            enemies = new EnemyManager(GetDifficulty, content, levelNumber, levelPosition, ref grounds, game);
+            levelEvents = new LevelEventManager(game, content);
+            levelEvents.LoadContent(game, device, content, levelNumber);
+            levelEvents.LoadContentPlayer(game, device, content, levelNumber);
+            levelBonus = new LevelBonusManager(content);
+            levelBonus.Init(levelNumber, content, GetDifficulty);
+            levelBonus.SetUp();
+            cine = new Cinemation();
+            txt = new TextPointDraw(ScreenManager.Font20);
+            imageViewer = new ImageViewer(5);
+            fulmini = new LightingManager();
+            statusBar = new StatusBar();
+            statusBar.LoadContent(content);
+            charDialog = new CharacterDialogScene();
+            charDialog.LoadContent(content);
+
+            FollowCamera(player.HeadPointScrolling);
         }
 
         public override void UnloadContent()
         {
+            Game game = ScreenManager.Game;
+            player.ShutSounds();
+            enemies.ShutEnemySounds();
+            levelEvents.StopSounds(levelNumber);
+            levelEvents.Dispose(levelNumber, game);
+            enemies.UnloadEnemies(game);
             level.UnloadContent();
             level = null;
             alphaEffect.Dispose();
@@ -71,6 +121,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 ScreenManager.mustUnloadAndReturnToMainMenu = false;
                 ScreenManager.isPaused = false;
+                audio.StopMusic();
                 LoadingScreen.Load(ScreenManager, false, null, new MainMenuScreen());
                 return;
             }
@@ -79,12 +130,32 @@ namespace Cast_Of_The_Seven_Godsends
             if (!otherScreenHasFocus && !coveredByOtherScreen)
                 ScreenManager.isPaused = false;
 
-            if (ScreenManager.isPaused || otherScreenHasFocus)
+            // The particle systems are game components drawn over everything: hidden while the game is paused.
+            bool paused = ScreenManager.isPaused || otherScreenHasFocus;
+            foreach (IGameComponent component in ScreenManager.Game.Components)
+                if (component is ParticleSystem)
+                    ((ParticleSystem)component).Visible = !paused;
+
+            if (paused)
                 return;
 
-            FollowCamera(kandarPosition);
-            level.update(cameraPosition, ScreenManager.GraphicsDevice.Viewport, zoom != 1f, zoom, kandarPosition);
+            Viewport view = ScreenManager.GraphicsDevice.Viewport;
+            PlayerIndex index = ControllingPlayer ?? PlayerIndex.One;
+
+            // Before Engine: it places the bonuses Kandar collides with this frame.
+            levelBonus.Update(gameTime, player, ref levelPosition, cine, txt, ref grounds, audio, levelNumber, grounds.Length);
+            engine.Update(levelNumber, levelPosition, player, gameTime, Keyboard.GetState(), GamePad.GetState(index), TouchPanel.GetState(),
+                maxCameraPositionX, maxCameraPositionY, minCameraPositionX, zoom, ref passedSeconds, ref timeMainMinutes, cameraPosition,
+                Accelerometer.GetState(), ScreenManager.Game.Window.CurrentOrientation, ref grounds, ref groundsWalls, enemies, levelEvents, fulmini,
+                cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir && !charDialog.completed, audio);
+            levelEvents.Update(levelNumber, player, gameTime, cine, fulmini, false, charDialog.isOnAir, false, audio);
+            statusBar.Update(gameTime, player.weaponToLaunch, player.magicMarbleWear, cameraPosition,
+                player.manaCharged >= player.maxManaCharge || player.armourWear > 1, view);
+
+            level.update(cameraPosition, view, zoom != 1f, zoom, player.Position);
             level.moveMobilePlatforms(ScreenManager.SpriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds);
+            level.updateOffingPlatforms(player.HitBox);
+            FollowCamera(player.HeadPointScrolling);
         }
 
         // Puts the target at the centre of the screen, within the camera limits.
@@ -100,6 +171,9 @@ namespace Cast_Of_The_Seven_Godsends
             if (input.IsPauseGame(ControllingPlayer))
             {
                 ScreenManager.isPaused = true;
+                player.ShutSounds();
+                enemies.ShutEnemySounds();
+                levelEvents.StopSounds(levelNumber);
                 ScreenManager.AddScreen(new PauseMenuScreen(), ControllingPlayer);
             }
         }
@@ -112,16 +186,57 @@ namespace Cast_Of_The_Seven_Godsends
         {
             ScreenManager.GraphicsDevice.Clear(Color.Black);
             SpriteBatch sb = ScreenManager.SpriteBatch;
+            Vector2 kandarPosition = player.Position;
+            bool animating = !ScreenManager.isPaused;
+            bool dialogOnAir = charDialog.isOnAir && !charDialog.completed;
+            Matrix camera = Matrix.CreateTranslation(-cameraPosition.X, -cameraPosition.Y, 0) * Matrix.CreateScale(zoom);
 
             // Each level pass opens its own SpriteBatch with the layer's camera.
             level.draw(sb, cameraPosition, gameTime, kandarPosition, null, 0);
             level.drawAlpha(sb, gameTime, kandarPosition);
             level.drawCollision(sb, cameraPosition, gameTime, kandarPosition, null);
+
+            // The world: bonuses, enemies, Kandar with his weapons and familiars, the effects.
+            sb.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera);
+            levelBonus.Draw(sb, gameTime, animating);
+            enemies.Draw(sb, gameTime, cameraPosition, animating);
+            enemies.DrawHit(sb, gameTime, cameraPosition, animating);
+            enemies.DrawFront(sb, gameTime, cameraPosition, animating);
+            player.DrawWeapons(gameTime, sb, false, animating);
+            player.DrawAura(sb, gameTime, animating);
+            player.Draw(gameTime, sb, animating, dialogOnAir);
+            player.DrawFamiglio(gameTime, sb, animating);
+            player.DrawWeapons(gameTime, sb, true, animating);
+            player.DrawSymbols(sb, gameTime, animating);
+            cine.Draw(sb, gameTime, animating);
+            levelBonus.DrawAttractive(sb, gameTime, animating);
+            txt.DrawText(sb, gameTime, false);
+            cine.DrawFront(sb, gameTime, animating);
+            sb.End();
+
+            sb.Begin(SpriteSortMode.Deferred, BlendState.Additive, null, null, null, null, camera);
+            player.DrawAdditiveWeapons(gameTime, sb, animating);
+            player.DrawAdditiveFrontWeapons(gameTime, sb, animating);
+            enemies.DrawFrontWeapons(sb, gameTime, cameraPosition, animating);
+            sb.End();
+
+            sb.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera);
+            player.DrawOverAlphaWeapons(gameTime, sb, animating);
+            sb.End();
+
             level.drawIsInFront(sb, cameraPosition, alphaEffect, gameTime, kandarPosition, false);
             level.drawFront(sb, cameraPosition, alphaEffect, gameTime, kandarPosition, false);
             level.drawAlphaFront(sb, gameTime, kandarPosition);
             level.drawLights(sb, alphaEffect, false, gameTime, kandarPosition);
             level.drawLights(sb, alphaEffect, true, gameTime, kandarPosition);
+
+            levelEvents.DrawParticles(sb, gameTime, levelNumber, cameraPosition, zoom != 1f, zoom);
+
+            // The HUD: StatusBar keeps its positions in world coordinates (Update adds the camera).
+            sb.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera);
+            statusBar.DrawShadow(sb, player);
+            statusBar.Draw(gameTime, sb, animating, player);
+            sb.End();
 
             if (TransitionPosition > 0)
                 ScreenManager.FadeBackBufferToBlack(TransitionPosition);
