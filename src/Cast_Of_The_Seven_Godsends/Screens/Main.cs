@@ -149,13 +149,14 @@ namespace Cast_Of_The_Seven_Godsends
                 Accelerometer.GetState(), ScreenManager.Game.Window.CurrentOrientation, ref grounds, ref groundsWalls, enemies, levelEvents, fulmini,
                 cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir && !charDialog.completed, audio);
             levelEvents.Update(levelNumber, player, gameTime, cine, fulmini, false, charDialog.isOnAir, false, audio);
-            statusBar.Update(gameTime, player.weaponToLaunch, player.magicMarbleWear, cameraPosition,
-                player.manaCharged >= player.maxManaCharge || player.armourWear > 1, view);
 
             level.update(cameraPosition, view, zoom != 1f, zoom, player.Position);
             level.moveMobilePlatforms(ScreenManager.SpriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds);
             level.updateOffingPlatforms(player.HitBox);
             FollowCamera(player.HeadPointScrolling);
+            // After the camera moved: the HUD's world positions follow it.
+            statusBar.Update(gameTime, player.weaponToLaunch, player.magicMarbleWear, cameraPosition,
+                player.manaCharged >= player.maxManaCharge || player.armourWear > 1, view);
         }
 
         // Puts the target at the centre of the screen, within the camera limits.
