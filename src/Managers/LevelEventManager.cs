@@ -1159,6 +1159,8 @@ namespace Cast_Of_The_Seven_Godsends
                 game.Components.Remove(sangueParticles[i]);
                 sangueParticles[i].Dispose();
             }
+            game.Components.Remove(neraArmourParticles[0]);
+            game.Components.Remove(neraVenomParticles[0]);
             for (int i = 0; i < venomParticles.Length; i++)
             {
                 venomParticles[i].unLoadParticleEffect();

@@ -149,6 +149,7 @@ namespace Cast_Of_The_Seven_Godsends
                 Accelerometer.GetState(), ScreenManager.Game.Window.CurrentOrientation, ref grounds, ref groundsWalls, enemies, levelEvents, fulmini,
                 cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir && !charDialog.completed, audio);
             levelEvents.Update(levelNumber, player, gameTime, cine, fulmini, false, charDialog.isOnAir, false, audio);
+            fulmini.Update(gameTime);
 
             level.update(cameraPosition, view, zoom != 1f, zoom, player.Position);
             level.moveMobilePlatforms(ScreenManager.SpriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds);
@@ -213,6 +214,7 @@ namespace Cast_Of_The_Seven_Godsends
             levelBonus.DrawAttractive(sb, gameTime, animating);
             txt.DrawText(sb, gameTime, false);
             cine.DrawFront(sb, gameTime, animating);
+            fulmini.Draw(sb);
             sb.End();
 
             sb.Begin(SpriteSortMode.Deferred, BlendState.Additive, null, null, null, null, camera);
