@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -67,6 +68,53 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             fx.Step(5, GameScreen.ShotKey);
             Weapon weapon = Assert.Single(kandar.weapons, w => w.isActive);
             Assert.True(weapon.Position.X > kandar.Position.X);
+        }
+    
+
+        // Shoots with the keys held and returns how the new weapon moved over 6 frames.
+        Vector2 Shoot(Player kandar, params Keys[] keys)
+        {
+            fx.Step(1, keys);
+            Weapon weapon = Assert.Single(kandar.weapons, w => w.isActive);
+            Vector2 from = weapon.Position;
+            fx.Step(6, keys);
+            Vector2 moved = weapon.Position - from;
+            fx.Step(120);
+            return moved;
+        }
+
+        [Fact]
+        public void EachWeaponLeavesHisHandInTheFacingAndAimedDirection()
+        {
+            Player kandar = Play().player;
+            Keys shot = GameScreen.ShotKey;
+
+            Assert.True(Shoot(kandar, shot).X > 0);
+            Assert.True(Shoot(kandar, shot, Keys.Up).Y < 0);
+            fx.Step(10, GameScreen.JumpKey);
+            Assert.True(Shoot(kandar, shot, Keys.Down).Y > 0);
+
+            fx.Step(5, Keys.Left);
+            foreach (int weapon in new[] { 1, 2, 3 })
+            {
+                fx.Run(() => kandar.weaponToLaunch = weapon);
+                fx.Step(1, shot);
+                Assert.True(Assert.Single(kandar.weapons, w => w.isActive).Position.X < kandar.Position.X + 64);
+                fx.Step(120);
+            }
+        }
+    
+
+        [Fact]
+        public void TheFiresAndTheRainOfLevelOneShow()
+        {
+            Player kandar = Play().player;
+            Assert.Contains(fx.Game.Components.OfType<FireParticleSystem>(), p => p.particleCount > 0);
+            Assert.DoesNotContain(fx.Game.Components.OfType<PioggiaParticleSystem>(), p => p.particleCount > 0);
+
+            fx.Run(() => kandar.Position = new Vector2(12000, 300));
+            fx.Step(30);
+            Assert.Contains(fx.Game.Components.OfType<PioggiaParticleSystem>(), p => p.particleCount > 0);
         }
     }
 }
