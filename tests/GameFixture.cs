@@ -118,6 +118,24 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             return Top<MainMenuScreen>();
         }
 
+        /// <summary>Play Game from a fresh main menu (at the difficulty given, as Options would set it), Enter through the four intro scenes,
+        /// then a second for Kandar to land in level 1. On Easy no skull comes to bother him.</summary>
+        internal Main PlayLevelOne(Difficulty difficulty = Difficulty.Normal)
+        {
+            ToMainMenu();
+            GameScreen.GetDifficulty = difficulty;
+            Press(Keys.Enter);
+            for (int scene = 0; scene < 4; scene++)
+            {
+                Step(30);
+                Press(Keys.Enter);
+            }
+            Step(60);
+            Main main = Top<Main>();
+            Assert.Null(main.cutScenes);
+            return main;
+        }
+
         public void Dispose()
         {
             Run(() => { File.WriteAllText(GameScreen.SettingsPath, settings); Game.Dispose(); });

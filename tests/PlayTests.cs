@@ -16,15 +16,9 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             this.fx = fx;
         }
 
-        // Play Game from a fresh main menu, then a second for Kandar to land.
         Main Play()
         {
-            fx.ToMainMenu();
-            fx.Press(Keys.Enter);
-            fx.Step(60);
-            Main main = fx.Top<Main>();
-            Assert.NotNull(main);
-            return main;
+            return fx.PlayLevelOne(Difficulty.Easy);
         }
 
         [Fact]

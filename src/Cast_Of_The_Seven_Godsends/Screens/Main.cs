@@ -35,6 +35,8 @@ namespace Cast_Of_The_Seven_Godsends
         LightingManager fulmini;
         StatusBar statusBar;
         CharacterDialogScene charDialog;
+        // The intro (cut scene 0) plays before level 1; null once it is over.
+        internal CutScenesManager cutScenes;
 
         // The level's countdown (Engine counts what is left into the score at the level end).
         int passedSeconds = 0, timeMainMinutes = 5;
@@ -73,6 +75,9 @@ namespace Cast_Of_The_Seven_Godsends
 
             player = new Player(content, new Vector2(509, 300), ScreenManager, ScreenManager.Font20, JumpButton, ShotButton, JumpKey, ShotKey);
             player.SetUp();
+            cutScenes = new CutScenesManager();
+            cutScenes.LoadContent(0, content, device, false);
+            cutScenes.SetCutScene(null, player.Position, 0, 0);
             engine = new Engine(content);
             engine.SetUp();
             enemies = new EnemyManager(GetDifficulty, content, levelNumber, levelPosition, ref grounds, game);
@@ -97,6 +102,8 @@ namespace Cast_Of_The_Seven_Godsends
         public override void UnloadContent()
         {
             Game game = ScreenManager.Game;
+            if (cutScenes != null)
+                cutScenes.UnloadContent();
             player.ShutSounds();
             enemies.ShutEnemySounds();
             levelEvents.StopSounds(levelNumber);
@@ -134,10 +141,24 @@ namespace Cast_Of_The_Seven_Godsends
             bool paused = ScreenManager.isPaused || otherScreenHasFocus;
             foreach (IGameComponent component in ScreenManager.Game.Components)
                 if (component is ParticleSystem)
-                    ((ParticleSystem)component).Visible = !paused;
+                    ((ParticleSystem)component).Visible = !paused && cutScenes == null;
 
             if (paused)
                 return;
+
+            // The intro: the shot key or Enter moves through its scenes.
+            if (cutScenes != null)
+            {
+                cutScenes.Update(gameTime, 0, player, audio, ShotKey);
+                if (cutScenes.isFinished)
+                {
+                    cutScenes.UnloadContent();
+                    cutScenes = null;
+                    // The intro turned Kandar around: level 1 starts him afresh.
+                    player.SetUp();
+                }
+                return;
+            }
 
             Viewport view = ScreenManager.GraphicsDevice.Viewport;
             PlayerIndex index = ControllingPlayer ?? PlayerIndex.One;
@@ -192,6 +213,12 @@ namespace Cast_Of_The_Seven_Godsends
             bool animating = !ScreenManager.isPaused;
             bool dialogOnAir = charDialog.isOnAir && !charDialog.completed;
             Matrix camera = Matrix.CreateTranslation(-cameraPosition.X, -cameraPosition.Y, 0) * Matrix.CreateScale(zoom);
+
+            if (cutScenes != null)
+            {
+                cutScenes.Draw(sb, gameTime, player, camera);
+                return;
+            }
 
             // Each level pass opens its own SpriteBatch with the layer's camera.
             level.draw(sb, cameraPosition, gameTime, kandarPosition, null, 0);
