@@ -119,7 +119,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         }
 
         /// <summary>Play Game from a fresh main menu (at the difficulty given, as Options would set it), Enter through the four intro scenes,
-        /// then a second for Kandar to land in level 1. On Easy no skull comes to bother him.</summary>
+        /// then a second for Kandar to land in level 1. Easy has fewer enemies (one skull at a time).</summary>
         internal Main PlayLevelOne(Difficulty difficulty = Difficulty.Normal)
         {
             ToMainMenu();

@@ -34,12 +34,13 @@ namespace Cast_Of_The_Seven_Godsends
         ImageViewer imageViewer;
         LightingManager fulmini;
         StatusBar statusBar;
-        CharacterDialogScene charDialog;
+        internal CharacterDialogScene charDialog;
         // The intro (cut scene 0) plays before level 1; null once it is over.
         internal CutScenesManager cutScenes;
 
         // The level's countdown (Engine counts what is left into the score at the level end).
-        int passedSeconds = 0, timeMainMinutes = 5;
+        internal int passedSeconds = 0, timeMainMinutes = 5;
+        float secondTime;
 
         // Camera: the world top-left of the screen, kept within the level's limits.
         internal Vector2 cameraPosition;
@@ -127,9 +128,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (ScreenManager.mustUnloadAndReturnToMainMenu)
             {
                 ScreenManager.mustUnloadAndReturnToMainMenu = false;
-                ScreenManager.isPaused = false;
-                audio.StopMusic();
-                LoadingScreen.Load(ScreenManager, false, null, new MainMenuScreen());
+                ReturnToMainMenu();
                 return;
             }
 
@@ -163,6 +162,37 @@ namespace Cast_Of_The_Seven_Godsends
             Viewport view = ScreenManager.GraphicsDevice.Viewport;
             PlayerIndex index = ControllingPlayer ?? PlayerIndex.One;
 
+            // The countdown runs while Kandar plays; from the boss's fall Engine counts it into points.
+            if (player.IsAlive && !engine.isBossBeaten && (passedSeconds > 0 || timeMainMinutes > 0))
+            {
+                secondTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                if (secondTime >= 1f)
+                {
+                    secondTime -= 1f;
+                    if (--passedSeconds < 0)
+                    {
+                        passedSeconds = 59;
+                        timeMainMinutes--;
+                    }
+                }
+            }
+
+            // The Mago gone (beaten or left behind), the gods speak; when they are done the demo's level 1 ends through Engine.
+            if (enemies.mago.isDead && !charDialog.charDialogPlayed[0])
+            {
+                charDialog.charDialogPlayed[0] = true;
+                charDialog.LoadSpecificDialog(11, player.armourWear, 0.5f, 5f);
+            }
+            if (charDialog.isOnAir)
+            {
+                charDialog.Update(gameTime, ShotKey);
+                if (charDialog.completed)
+                {
+                    charDialog.isOnAir = false;
+                    engine.isBossBeaten = true;
+                }
+            }
+
             // Before Engine: it places the bonuses Kandar collides with this frame.
             levelBonus.Update(gameTime, player, ref levelPosition, cine, txt, ref grounds, audio, levelNumber, grounds.Length);
             engine.Update(levelNumber, levelPosition, player, gameTime, Keyboard.GetState(), GamePad.GetState(index), TouchPanel.GetState(),
@@ -171,14 +201,60 @@ namespace Cast_Of_The_Seven_Godsends
                 cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir && !charDialog.completed, audio);
             levelEvents.Update(levelNumber, player, gameTime, cine, fulmini, false, charDialog.isOnAir, false, audio);
             fulmini.Update(gameTime);
+            if (player.isInSmartBomb)
+            {
+                enemies.DoSmartBombOnEnemies(txt, player, cameraPosition, cine, WeaponAudioManager.CommonBulletHitSoundInstance, audio);
+                player.isInSmartBomb = false;
+            }
+
+            // The score counted at the level's end, or no life left: the demo returns to the main menu.
+            if (engine.isScoreCounted)
+            {
+                ReturnToMainMenu();
+                return;
+            }
+            // A life lost: Kandar floats away, then comes back at the last lantern he lit.
+            if (!player.IsAlive && player.PlayDead(gameTime, cameraPosition.Y))
+            {
+                if (player.lives <= 0)
+                {
+                    ReturnToMainMenu();
+                    return;
+                }
+                Respawn(gameTime);
+            }
 
             level.update(cameraPosition, view, zoom != 1f, zoom, player.Position);
             level.moveMobilePlatforms(ScreenManager.SpriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds);
             level.updateOffingPlatforms(player.HitBox);
-            FollowCamera(player.HeadPointScrolling);
+            if (player.IsAlive)
+                FollowCamera(player.HeadPointScrolling);
             // After the camera moved: the HUD's world positions follow it.
             statusBar.Update(gameTime, player.weaponToLaunch, player.magicMarbleWear, cameraPosition,
                 player.manaCharged >= player.maxManaCharge || player.armourWear > 1, view);
+        }
+
+        void Respawn(GameTime gameTime)
+        {
+            Vector2 start = new Vector2(509, 300);
+            if (levelBonus.lanterna != null)
+                foreach (Lanterna lanterna in levelBonus.lanterna)
+                    if (lanterna.levelPosition == levelPosition)
+                        start = lanterna.position;
+            player.Reset(start);
+            enemies.ResetEnemies(gameTime, levelNumber, levelPosition, player, GetDifficulty);
+            levelBonus.Reset(levelNumber);
+            level.resetPlatforms();
+            cine.SetUp();
+            txt.SetUp();
+            FollowCamera(player.HeadPointScrolling);
+        }
+
+        void ReturnToMainMenu()
+        {
+            ScreenManager.isPaused = false;
+            audio.StopMusic();
+            LoadingScreen.Load(ScreenManager, false, null, new MainMenuScreen());
         }
 
         // Puts the target at the centre of the screen, within the camera limits.
@@ -267,6 +343,13 @@ namespace Cast_Of_The_Seven_Godsends
             statusBar.DrawShadow(sb, player);
             statusBar.Draw(gameTime, sb, animating, player);
             sb.End();
+
+            if (dialogOnAir)
+            {
+                sb.Begin();
+                charDialog.Draw(gameTime, sb, new Vector2(128, 520), ScreenManager.Font20);
+                sb.End();
+            }
 
             if (TransitionPosition > 0)
                 ScreenManager.FadeBackBufferToBlack(TransitionPosition);
