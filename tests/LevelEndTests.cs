@@ -84,6 +84,8 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             for (int i = 0; i < 60 && fx.Top<Main>() == main; i++)
                 fx.Step(60);
             Assert.True(main.engine.ReachedExit);
+            // Level 1 leaves what follows to Main: no change of level.
+            Assert.False(main.engine.ChangeLevel);
             // Ten points a second left (Engine counts 59 a minute).
             Assert.True(kandar.scorePoints - score >= 10 * (secondsLeft - 5));
             Assert.Equal(0, main.timeMainMinutes * 60 + main.passedSeconds);

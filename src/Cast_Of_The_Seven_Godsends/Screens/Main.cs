@@ -344,12 +344,15 @@ namespace Cast_Of_The_Seven_Godsends
             statusBar.Draw(gameTime, sb, animating, player);
             sb.End();
 
+            // What StatusBar leaves out: score, lives, the countdown, and the time bonus while Engine counts it; the gods' dialog.
+            sb.Begin();
+            sb.DrawString(ScreenManager.Font20, string.Format("{0:D9}   x{1}   {2}:{3:D2}", player.scorePoints, player.lives, timeMainMinutes, passedSeconds),
+                new Vector2(880, 20), Color.White);
+            if (engine.isCountingScoreAtLevelEnd)
+                sb.DrawString(ScreenManager.Font20, "BONUS " + engine.strBonusLevelScore, new Vector2(560, 300), Color.Yellow);
             if (dialogOnAir)
-            {
-                sb.Begin();
                 charDialog.Draw(gameTime, sb, new Vector2(128, 520), ScreenManager.Font20);
-                sb.End();
-            }
+            sb.End();
 
             if (TransitionPosition > 0)
                 ScreenManager.FadeBackBufferToBlack(TransitionPosition);
