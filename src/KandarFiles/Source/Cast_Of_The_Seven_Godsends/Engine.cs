@@ -346,7 +346,7 @@ namespace Cast_Of_The_Seven_Godsends
                                                             posNemicoSparoRicerca.X += fk.speed * 2;
                                                     }
 
-                                                    fk.loadTraiettoria(posNemicoSparoRicerca, 1, fk.directionY);
+                                                    fk.loadTraiettoria(posNemicoSparoRicerca - fk.position, 1, fk.directionY);
 
 
                                                     enemyTarget = null;
