@@ -59,15 +59,26 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         }
 
         [Fact]
-        public void PastTheMagoTheGodsSpeakThenTheTimeLeftIsCountedAndTheMenuReturns()
+        public void TheMagoBeatenTheGodsSpeakThenTheTimeLeftIsCountedAndTheMenuReturns()
         {
             Main main = fx.PlayLevelOne(Difficulty.Easy);
             Player kandar = main.player;
+            Mago mago = main.enemies.mago;
             Assert.Equal(4, main.timeMainMinutes);
 
-            fx.Run(() => kandar.Position = new Vector2(20200, -548));
+            // Met on the way, a hit sends him to his arena; there Kandar shoots up at him (his hit points cut short) until he teleports away.
+            fx.Run(() => kandar.Position = new Vector2(mago.position.X - 300, 200));
+            fx.Step(1, GameScreen.ShotKey);
+            fx.Step(30);
+            Assert.InRange(mago.position.X, 18400, 20300);
+            fx.Run(() => { kandar.Position = new Vector2(18900, -548); mago.hitPoints = 30; });
+            for (int i = 0; i < 60 && !mago.isBossBeaten; i++)
+            {
+                fx.Step(1, GameScreen.ShotKey, Keys.Up);
+                fx.Step(14);
+            }
+            Assert.True(mago.isBossBeaten);
             fx.Step(5);
-            Assert.True(main.enemies.mago.isDead);
             Vector2 frozen = kandar.Position;
             fx.Step(30, Keys.Right);
             Assert.Equal(frozen, kandar.Position);
