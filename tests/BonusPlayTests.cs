@@ -200,5 +200,51 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             fx.Step(10);
             Assert.True(points.postion.Y < y);
         }
+    
+        // Jumps (with the keys given held) until the sphere appears or the jumps run out.
+        bool JumpUntilSpawned(Player k, SferaBonus sphere, int jumps, params Keys[] keys)
+        {
+            for (int i = 0; i < jumps && !sphere.hasSpawned; i++)
+            {
+                fx.Step(16, keys.Concat(new[] { GameScreen.JumpKey }).ToArray());
+                for (int f = 0; f < 40 && !k.IsOnGround && !sphere.hasSpawned; f++)
+                    fx.Step(1, keys);
+            }
+            return sphere.hasSpawned;
+        }
+
+        [Fact]
+        public void KandarReachesTheSpheresAboveTheGroundByLedgesAndTheOneUnderTheStairsByWalking()
+        {
+            Main main = fx.PlayLevelOne(Difficulty.Easy);
+            Player k = main.player;
+            SferaBonus[] spheres = main.levelBonus.sfereBonus;
+            fx.Run(() => k.SetInvincibilityOn(120, 1));     // the monsters on the way are not what this test is about
+
+            // (10080, 280): three ledges, jumping while running right
+            fx.Run(() => k.Position = new Vector2(9300, 500));
+            fx.Step(20);
+            Assert.True(JumpUntilSpawned(k, spheres[3], 6, Keys.Right));
+
+            // (11900, 29) and (12200, 100): five ledges to a long one
+            fx.Run(() => k.Position = new Vector2(10900, 480));
+            fx.Step(20);
+            Assert.True(JumpUntilSpawned(k, spheres[4], 10, Keys.Right));
+            for (int i = 0; i < 60 && !spheres[8].hasSpawned; i++)
+                fx.Step(1, Keys.Right);
+            Assert.True(spheres[8].hasSpawned);
+
+            // (15479, 312): on the way up to the stairs
+            fx.Run(() => k.Position = new Vector2(15250, 250));
+            fx.Step(10);
+            Assert.False(spheres[5].hasSpawned);
+            fx.Step(20, Keys.Right);
+            Assert.True(spheres[5].hasSpawned);
+
+            // (21681, -2488): up the tower of ledges, jumping straight up
+            fx.Run(() => k.Position = new Vector2(21640, -1600));
+            fx.Step(20);
+            Assert.True(JumpUntilSpawned(k, spheres[12], 14));
+        }
     }
 }

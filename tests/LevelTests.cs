@@ -78,18 +78,18 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         {
             Level level = Load("Content/Levels/Livello1/Livello1.xml", 1);
 
-            // one chain of left-to-right segments, no wall among them
+            // one chain of left-to-right segments (the ledges up to the bonus spheres are paths of their own), no wall among them
             Assert.True(grounds.Length > 10);
             for (int i = 0; i < grounds.Length; i++)
             {
                 Assert.True(grounds[i].pointA.X < grounds[i].pointB.X);
                 Assert.False(grounds[i].pointB.X - grounds[i].pointA.X < 250 &&
                     Math.Abs(grounds[i].pointB.Y - grounds[i].pointA.Y) > 1.5f * (grounds[i].pointB.X - grounds[i].pointA.X));
-                if (i > 0)
+                if (i > 0 && !grounds[i].isFirstSegment)
                     Assert.Equal(grounds[i - 1].pointB, grounds[i].pointA);
             }
             // from left of the camera's left limit (0) to past the exit run's end (max camera X 27000 + 800 + 50)
-            Assert.True(grounds[0].pointA.X < 0 && grounds[grounds.Length - 1].pointB.X > 27850);
+            Assert.True(grounds[0].pointA.X < 0 && grounds.Max(g => g.pointB.X) > 27850);
             Assert.Empty(walls);
             Assert.Equal(grounds.Length, half1.Length + half2.Length);
 
