@@ -170,7 +170,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         }
 
         [Fact]
-        public void DraghettoFiresWithKandarsShot()
+        public void DraghettoFiresWithKandarsShotAndGazzaBringsASphere()
         {
             Main main = fx.PlayLevelOne(Difficulty.Easy);
             Player k = main.player;
@@ -180,6 +180,16 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             fx.Step(5, GameScreen.ShotKey);
             Assert.Contains(k.weapons, w => w.isActive && w.name == 1);
             Assert.Contains(k.FamiglioDraghetto.weapons, w => w.isActive && w.name == 100);
+
+            // Gazza flies off every 2 s and comes back with a small sphere, which falls by Kandar
+            Take(main, b => Vari(b, k, 4));
+            Assert.True(k.FamiglioGazza.isActive);
+            Assert.Empty(main.levelBonus.sferePiccolaMonsterBonus);
+            fx.Step(4 * 60);
+            Assert.NotEmpty(main.levelBonus.sferePiccolaMonsterBonus);
+            SferaBonus sphere = main.levelBonus.sferePiccolaMonsterBonus[0];
+            Assert.True(sphere.isOnGround);
+            Assert.InRange(sphere.position.X, k.Position.X - 300, k.Position.X + 300);
         }
 
         [Fact]
