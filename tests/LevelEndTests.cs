@@ -67,13 +67,17 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             Assert.Equal(4, main.timeMainMinutes);
 
             // Met on the way, a hit sends him to his arena; there Kandar shoots up at him (his hit points cut short) until he teleports away.
-            fx.Run(() => kandar.Position = new Vector2(mago.position.X - 300, 200));
-            fx.Step(1, GameScreen.ShotKey);
-            fx.Step(30);
-            Assert.InRange(mago.position.X, 18400, 20300);
-            fx.Run(() => { kandar.Position = new Vector2(18900, -548); mago.hitPoints = 30; });
-            for (int i = 0; i < 60 && !mago.isBossBeaten; i++)
+            for (int i = 0; i < 10 && mago.position.X < 18400; i++)
             {
+                fx.Run(() => kandar.Position = new Vector2(mago.position.X - 300, 200));
+                fx.Step(1, GameScreen.ShotKey);
+                fx.Step(30);
+            }
+            Assert.InRange(mago.position.X, 18400, 20300);
+            fx.Run(() => { mago.hitPoints = 30; kandar.SetInvincibilityOn(120, 1); });
+            for (int i = 0; i < 120 && !mago.isBossBeaten; i++)
+            {
+                fx.Run(() => kandar.Position = new Vector2(MathHelper.Clamp(mago.CollisionBox.Center.X - 60, 18450, 20100), -548));
                 fx.Step(1, GameScreen.ShotKey, Keys.Up);
                 fx.Step(14);
             }

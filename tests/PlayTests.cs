@@ -82,6 +82,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         {
             Player kandar = Play().player;
             Keys shot = GameScreen.ShotKey;
+            fx.Run(() => kandar.SetInvincibilityOn(120, 1));     // a skull knocking him back is not what this test is about
 
             Assert.True(Shoot(kandar, shot).X > 0);
             Assert.True(Shoot(kandar, shot, Keys.Up).Y < 0);

@@ -45,7 +45,7 @@ namespace Cast_Of_The_Seven_Godsends
         // Camera: the world top-left of the screen, kept within the level's limits.
         internal Vector2 cameraPosition;
         float zoom = 1f;
-        float minCameraPositionX = 0, maxCameraPositionX = 27000, minCameraPositionY = -2100, maxCameraPositionY = 200;
+        float minCameraPositionX = 0, maxCameraPositionX = 27000, minCameraPositionY = -2800, maxCameraPositionY = 200;
 
         #endregion
 
@@ -177,8 +177,8 @@ namespace Cast_Of_The_Seven_Godsends
                 }
             }
 
-            // The Mago gone (beaten or left behind), the gods speak; when they are done the demo's level 1 ends through Engine.
-            if (enemies.mago.isDead && !charDialog.charDialogPlayed[0])
+            // The Mago beaten, the gods speak; when they are done the demo's level 1 ends through Engine.
+            if (enemies.mago.isBossBeaten && !charDialog.charDialogPlayed[0])
             {
                 charDialog.charDialogPlayed[0] = true;
                 charDialog.LoadSpecificDialog(11, player.armourWear, 0.5f, 5f);
