@@ -82,7 +82,9 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         {
             Player kandar = Play().player;
             Keys shot = GameScreen.ShotKey;
-            fx.Run(() => kandar.SetInvincibilityOn(120, 1));     // a skull knocking him back is not what this test is about
+            // In the Mago's empty arena: skulls come only left of x 12000, and monsters are not what this test is about.
+            fx.Run(() => kandar.Position = new Vector2(18700, -548));
+            fx.Step(30);
 
             Assert.True(Shoot(kandar, shot).X > 0);
             Assert.True(Shoot(kandar, shot, Keys.Up).Y < 0);
