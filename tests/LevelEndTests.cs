@@ -74,12 +74,16 @@ namespace Cast_Of_The_Seven_Godsends.Tests
                 fx.Step(30);
             }
             Assert.InRange(mago.position.X, 18400, 20300);
+            // High, he is shot from under him; low, ducking, from his left.
             fx.Run(() => { mago.hitPoints = 30; kandar.SetInvincibilityOn(120, 1); });
             for (int i = 0; i < 120 && !mago.isBossBeaten; i++)
             {
-                fx.Run(() => kandar.Position = new Vector2(MathHelper.Clamp(mago.CollisionBox.Center.X - 60, 18450, 20100), -548));
-                fx.Step(1, GameScreen.ShotKey, Keys.Up);
-                fx.Step(14);
+                bool high = mago.CollisionBox.Bottom < -548;
+                fx.Run(() => kandar.Position = new Vector2(MathHelper.Clamp(mago.CollisionBox.Center.X - (high ? 60 : 300), 18450, 20100), -548));
+                fx.Step(1, Keys.Right);
+                fx.Step(1, high ? Keys.Up : Keys.Down);
+                fx.Step(1, GameScreen.ShotKey, high ? Keys.Up : Keys.Down);
+                fx.Step(12);
             }
             Assert.True(mago.isBossBeaten);
             fx.Step(5);
