@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static Cast_Of_The_Seven_Godsends.Tests.GameFixture;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
@@ -18,11 +18,6 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         public BonusPlayTests(GameFixture fx)
         {
             this.fx = fx;
-        }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
         }
 
         // Frames drawn one by one as the game runs, until the condition holds (Kandar's sprites, so his armour-wearing and magic
@@ -58,13 +53,6 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         {
             BonusArmi icon = Field<BonusArmi[]>(b, "bonusArmi")[0];
             icon.StartUp(weapon, Vector2.Zero);
-            return icon;
-        }
-
-        static Bonus Vari(LevelBonusManager b, Player k, int kind, bool isPoints = false)
-        {
-            BonusVari icon = Field<BonusVari[]>(b, "bonusVari")[0];
-            icon.StartUp(kind, Vector2.Zero, k.hasQuadrifoglio, k.FamiglioDraghetto.isActive, k.FamiglioGazza.isActive, isPoints, k.lives);
             return icon;
         }
 
@@ -120,13 +108,13 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             }
 
             int points = k.scorePoints, lives = k.lives;
-            Take(main, b => Vari(b, k, 1));
+            Take(main, b => Vari(b, k, 1, Vector2.Zero));
             Assert.Equal(points + 2000, k.scorePoints);
-            Take(main, b => Vari(b, k, 2));
+            Take(main, b => Vari(b, k, 2, Vector2.Zero));
             Assert.Equal(lives + 1, k.lives);
-            Take(main, b => Vari(b, k, 4));
+            Take(main, b => Vari(b, k, 4, Vector2.Zero));
             Assert.True(k.FamiglioDraghetto.isActive);
-            Take(main, b => Vari(b, k, 4));
+            Take(main, b => Vari(b, k, 4, Vector2.Zero));
             Assert.True(k.FamiglioGazza.isActive);
         }
 
@@ -174,7 +162,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         {
             Main main = fx.PlayLevelOne(Difficulty.Easy);
             Player k = main.player;
-            Take(main, b => Vari(b, k, 4));
+            Take(main, b => Vari(b, k, 4, Vector2.Zero));
             Assert.True(k.FamiglioDraghetto.isActive);
 
             fx.Step(5, GameScreen.ShotKey);
@@ -182,7 +170,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             Assert.Contains(k.FamiglioDraghetto.weapons, w => w.isActive && w.name == 100);
 
             // Gazza flies off every 2 s and comes back with a small sphere, which falls by Kandar
-            Take(main, b => Vari(b, k, 4));
+            Take(main, b => Vari(b, k, 4, Vector2.Zero));
             Assert.True(k.FamiglioGazza.isActive);
             Assert.Empty(main.levelBonus.sferePiccolaMonsterBonus);
             fx.Step(4 * 60);
@@ -203,7 +191,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             Assert.Equal(main.cameraPosition.Y + 720 - Field<Animation>(bar, "barAnimation").Texture.Height - 10, bar.Position.Y);
 
             TextPointDraw txt = Field<TextPointDraw>(main, "txt");
-            Take(main, b => Vari(b, k, 5, true), 10);
+            Take(main, b => Vari(b, k, 5, Vector2.Zero, true), 10);
             textToDraw points = Assert.Single(txt.lstTxtToDraw, t => t.text.ToString() == "+500");
             Assert.InRange(points.postion.Y, k.Position.Y - 150, k.Position.Y + 64);
             float y = points.postion.Y;

@@ -136,6 +136,20 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             return main;
         }
 
+        /// <summary>A field of a game object the tests read though the game keeps it to itself.</summary>
+        internal static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        /// <summary>A misc icon (BonusVari) as LevelBonusManager.AddBonus hands it out, not yet dropped.</summary>
+        internal static BonusVari Vari(LevelBonusManager b, Player k, int kind, Vector2 pos, bool isPoints = false)
+        {
+            BonusVari icon = Field<BonusVari[]>(b, "bonusVari")[0];
+            icon.StartUp(kind, pos, k.hasQuadrifoglio, k.FamiglioDraghetto.isActive, k.FamiglioGazza.isActive, isPoints, k.lives);
+            return icon;
+        }
+
         public void Dispose()
         {
             Run(() => { File.WriteAllText(GameScreen.SettingsPath, settings); Game.Dispose(); });

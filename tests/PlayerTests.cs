@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
+using static Cast_Of_The_Seven_Godsends.Tests.GameFixture;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
@@ -192,7 +192,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
 
         static List<Bonus> Icons(LevelBonusManager b)
         {
-            return (List<Bonus>)typeof(LevelBonusManager).GetField("iconeBonus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(b);
+            return Field<List<Bonus>>(b, "iconeBonus");
         }
 
         // Drops an icon as AddBonus does, moved over Kandar's head, and lets it fall onto him.
@@ -209,8 +209,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         // A misc icon as LevelBonusManager.AddBonus hands it out.
         static void DropVari(World w, int kind, Vector2 pos, bool isPoints = false)
         {
-            BonusVari icon = ((BonusVari[])typeof(LevelBonusManager).GetField("bonusVari", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w.bonus))[0];
-            icon.StartUp(kind, pos, w.kandar.hasQuadrifoglio, w.kandar.FamiglioDraghetto.isActive, w.kandar.FamiglioGazza.isActive, isPoints, w.kandar.lives);
+            BonusVari icon = Vari(w.bonus, w.kandar, kind, pos, isPoints);
             icon.isActive = true;
             Icons(w.bonus).Add(icon);
         }

@@ -24,6 +24,8 @@ namespace Cast_Of_The_Seven_Godsends
         AlphaTestEffect alphaEffect;
 
         internal Player player;
+        // Where Kandar starts level 1 (Player.SetUp puts him there too), and comes back with no lantern lit.
+        static readonly Vector2 kandarStart = new Vector2(509, 300);
         internal Engine engine;
         internal EnemyManager enemies;
         internal LevelEventManager levelEvents;
@@ -74,7 +76,7 @@ namespace Cast_Of_The_Seven_Godsends
             level.SetMobilePlatforms(level, ref grounds);
             alphaEffect = new AlphaTestEffect(device);
 
-            player = new Player(content, new Vector2(509, 300), ScreenManager, ScreenManager.Font20, JumpButton, ShotButton, JumpKey, ShotKey);
+            player = new Player(content, kandarStart, ScreenManager, ScreenManager.Font20, JumpButton, ShotButton, JumpKey, ShotKey);
             player.SetUp();
             cutScenes = new CutScenesManager();
             cutScenes.LoadContent(0, content, device, false);
@@ -198,7 +200,7 @@ namespace Cast_Of_The_Seven_Godsends
             engine.Update(levelNumber, levelPosition, player, gameTime, Keyboard.GetState(), GamePad.GetState(index), TouchPanel.GetState(),
                 maxCameraPositionX, maxCameraPositionY, minCameraPositionX, zoom, ref passedSeconds, ref timeMainMinutes, cameraPosition,
                 Accelerometer.GetState(), ScreenManager.Game.Window.CurrentOrientation, ref grounds, ref groundsWalls, enemies, levelEvents, fulmini,
-                cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir && !charDialog.completed, audio);
+                cine, imageViewer, txt, levelBonus, GetDifficulty, godmode, charDialog.isOnAir, audio);
             levelEvents.Update(levelNumber, player, gameTime, cine, fulmini, false, charDialog.isOnAir, false, audio);
             fulmini.Update(gameTime);
             if (player.isInSmartBomb)
@@ -236,7 +238,7 @@ namespace Cast_Of_The_Seven_Godsends
 
         void Respawn(GameTime gameTime)
         {
-            Vector2 start = new Vector2(509, 300);
+            Vector2 start = kandarStart;
             if (levelBonus.lanterna != null)
                 foreach (Lanterna lanterna in levelBonus.lanterna)
                     if (lanterna.levelPosition == levelPosition)
@@ -287,7 +289,6 @@ namespace Cast_Of_The_Seven_Godsends
             SpriteBatch sb = ScreenManager.SpriteBatch;
             Vector2 kandarPosition = player.Position;
             bool animating = !ScreenManager.isPaused;
-            bool dialogOnAir = charDialog.isOnAir && !charDialog.completed;
             Matrix camera = Matrix.CreateTranslation(-cameraPosition.X, -cameraPosition.Y, 0) * Matrix.CreateScale(zoom);
 
             if (cutScenes != null)
@@ -309,7 +310,7 @@ namespace Cast_Of_The_Seven_Godsends
             enemies.DrawFront(sb, gameTime, cameraPosition, animating);
             player.DrawWeapons(gameTime, sb, false, animating);
             player.DrawAura(sb, gameTime, animating);
-            player.Draw(gameTime, sb, animating, dialogOnAir);
+            player.Draw(gameTime, sb, animating, charDialog.isOnAir);
             player.DrawFamiglio(gameTime, sb, animating);
             player.DrawWeapons(gameTime, sb, true, animating);
             player.DrawSymbols(sb, gameTime, animating);
@@ -350,7 +351,7 @@ namespace Cast_Of_The_Seven_Godsends
                 new Vector2(880, 20), Color.White);
             if (engine.isCountingScoreAtLevelEnd)
                 sb.DrawString(ScreenManager.Font20, "BONUS " + engine.strBonusLevelScore, new Vector2(560, 300), Color.Yellow);
-            if (dialogOnAir)
+            if (charDialog.isOnAir)
                 charDialog.Draw(gameTime, sb, new Vector2(128, 520), ScreenManager.Font20);
             sb.End();
 
