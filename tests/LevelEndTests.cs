@@ -66,7 +66,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             Mago mago = main.enemies.mago;
             Assert.Equal(4, main.timeMainMinutes);
 
-            // Met on the way, a hit sends him to his arena; there Kandar shoots up at him (his hit points cut short) until he teleports away.
+            // Met on the way, a hit sends him to his arena; there one more hit (his hit points cut to one) beats him and he teleports away.
             for (int i = 0; i < 10 && mago.position.X < 18400; i++)
             {
                 fx.Run(() => kandar.Position = new Vector2(mago.position.X - 300, 200));
@@ -75,7 +75,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             }
             Assert.InRange(mago.position.X, 18400, 20300);
             // High, he is shot from under him; low, ducking, from his left.
-            fx.Run(() => { mago.hitPoints = 30; kandar.SetInvincibilityOn(120, 1); });
+            fx.Run(() => { mago.hitPoints = 1; kandar.SetInvincibilityOn(120, 1); });
             for (int i = 0; i < 120 && !mago.isBossBeaten; i++)
             {
                 bool high = mago.CollisionBox.Bottom < -548;
