@@ -21,6 +21,8 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         public Game1 Game;
         public ScreenManager Screens { get { return Game.screenManager; } }
         public TimeSpan FrameTime = TimeSpan.FromSeconds(1.0 / 60);
+        // The settings file beside the game's executable, as MainMenuScreen and OptionsMenuScreen open it.
+        public static string SettingsPath = Path.Combine(Path.GetDirectoryName(typeof(Game1).Assembly.Location), "Cast_Of_The_Seven_Godsends.exe.config");
 
         BlockingCollection<System.Action> work = new BlockingCollection<System.Action>();
         TimeSpan totalTime;
@@ -36,7 +38,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             Thread thread = new Thread(() => { foreach (System.Action a in work.GetConsumingEnumerable()) a(); });
             thread.IsBackground = true;
             thread.Start();
-            settings = File.ReadAllText(GameScreen.SettingsPath);
+            settings = File.ReadAllText(SettingsPath);
             Run(() => { Game = new Game1(); Game.RunOneFrame(); });
         }
 
@@ -108,7 +110,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
             {
                 foreach (GameScreen screen in Screens.GetScreens())
                     Screens.RemoveScreen(screen);
-                File.WriteAllText(GameScreen.SettingsPath, settings);
+                File.WriteAllText(SettingsPath, settings);
                 Screens.isPaused = Screens.mustUnloadAndReturnToMainMenu = false;
                 Screens.input.injectedGamePad = null;
                 ExitRequested = false;
@@ -152,7 +154,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
 
         public void Dispose()
         {
-            Run(() => { File.WriteAllText(GameScreen.SettingsPath, settings); Game.Dispose(); });
+            Run(() => { File.WriteAllText(SettingsPath, settings); Game.Dispose(); });
             work.CompleteAdding();
         }
     }

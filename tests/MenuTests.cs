@@ -38,7 +38,7 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         static string Setting(string key)
         {
             ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-            map.ExeConfigFilename = GameScreen.SettingsPath;
+            map.ExeConfigFilename = GameFixture.SettingsPath;
             return ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
         }
 
@@ -222,22 +222,17 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         }
 
         [Fact]
-        public void MissingOrOddSettingsFallBack()
+        public void AnUnknownDifficultyStaysAsItWasAndFullscreenOtherThanOnIsOff()
         {
             fx.ToMainMenu();
-            File.WriteAllText(GameScreen.SettingsPath, File.ReadAllText(GameScreen.SettingsPath)
-                .Replace("<add key=\"sound\" value=\"on\" />", "")
+            File.WriteAllText(GameFixture.SettingsPath, File.ReadAllText(GameFixture.SettingsPath)
                 .Replace("\"difficulty\" value=\"n\"", "\"difficulty\" value=\"x\"")
-                .Replace("\"fullscreen\" value=\"off\"", "\"fullscreen\" value=\"maybe\"")
-                .Replace("\"shotkey\" value=\"Z\"", "\"shotkey\" value=\"Banana\""));
+                .Replace("\"fullscreen\" value=\"off\"", "\"fullscreen\" value=\"maybe\""));
             GameScreen.GetDifficulty = Difficulty.Hard;
-            GameScreen.sfxOn = false;
-            fx.Run(() => { GameScreen.CheckSettingsFile(); fx.Screens.AddScreen(new MainMenuScreen(), null); });
-            Assert.Equal("on", Setting("sound"));
-            Assert.True(GameScreen.sfxOn);
+            GameScreen.Fullscreen = true;
+            fx.Run(() => fx.Screens.AddScreen(new MainMenuScreen(), null));
             Assert.Equal(Difficulty.Hard, GameScreen.GetDifficulty);
             Assert.False(GameScreen.Fullscreen);
-            Assert.Equal(Keys.Z, GameScreen.ShotKey);
         }
     }
 }

@@ -19,7 +19,6 @@ namespace Cast_Of_The_Seven_Godsends
 
             // Video playback stand-in (stubs/Video.cs).
             VideoReader.Register();
-            GameScreen.CheckSettingsFile();
 
             screenManager = new ScreenManager(this, graphics);
             Components.Add(screenManager);

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration;
-using System.IO;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -33,46 +30,6 @@ namespace Cast_Of_The_Seven_Godsends
         public static Buttons JumpButton = Buttons.A;
         public static Keys ShotKey = Keys.Z;
         public static Keys JumpKey = Keys.Space;
-
-        // The settings file beside the executable, as MainMenuScreen and OptionsMenuScreen open it.
-        public static string SettingsPath
-        {
-            get { return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Cast_Of_The_Seven_Godsends.exe.config"); }
-        }
-
-        static readonly string[,] defaultSettings = {
-            { "fullscreen", "off" }, { "antialiasing", "off" }, { "bloom", "max" }, { "difficulty", "n" }, { "music", "on" }, { "sound", "on" },
-            { "shotbutton", "X" }, { "jumpbutton", "A" }, { "shotkey", "Z" }, { "jumpkey", "Space" } };
-
-        /// <summary>
-        /// The menus read every key with no check: puts back any key that is missing, and any key or button name that cannot be read, with its default.
-        /// </summary>
-        public static void CheckSettingsFile()
-        {
-            ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
-            fileMap.ExeConfigFilename = SettingsPath;
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-            bool changed = false;
-
-            for (int i = 0; i < defaultSettings.GetLength(0); i++)
-            {
-                string key = defaultSettings[i, 0];
-                KeyValueConfigurationElement element = config.AppSettings.Settings[key];
-                if (element == null)
-                {
-                    config.AppSettings.Settings.Add(key, defaultSettings[i, 1]);
-                    changed = true;
-                }
-                else if (key.EndsWith("button") && !Enum.TryParse(element.Value, true, out Buttons b) ||
-                         key.EndsWith("key") && !Enum.TryParse(element.Value, true, out Keys k))
-                {
-                    element.Value = defaultSettings[i, 1];
-                    changed = true;
-                }
-            }
-            if (changed)
-                config.Save();
-        }
 
         #endregion
 

@@ -29,7 +29,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             spriteBatch.Begin();
-            spriteBatch.DrawString(ScreenManager.Font20, text, new Vector2(160, 200), Color.White * TransitionAlpha);
+            spriteBatch.DrawString(ScreenManager.Font20, text, new Vector2(160, 440), Color.White * TransitionAlpha);
             spriteBatch.End();
 
             base.Draw(gameTime);
