@@ -637,25 +637,25 @@ namespace Cast_Of_The_Seven_Godsends
             if (sferaBlu.isActive)
                 sferaBlu.Move((float)gameTime.ElapsedGameTime.TotalSeconds, cine);
 
-            if (sferaBlu.HitBox.Intersects(kandar.HitBox))
+            if (sferaBlu.isActive && sferaBlu.HitBox.Intersects(kandar.HitBox))
             {
                 //Collision condition with Kandar
                 if (!kandar.isGettingHit)
                     kandar.isGettingHit = true;
             }
-            if (sferaRossa.HitBox.Intersects(kandar.HitBox))
+            if (sferaRossa.isActive && sferaRossa.HitBox.Intersects(kandar.HitBox))
             {
                 //Collision condition with Kandar
                 if (!kandar.isGettingHit)
                     kandar.isGettingHit = true;
             }
-            if (sferaVerde.HitBox.Intersects(kandar.HitBox))
+            if (sferaVerde.isActive && sferaVerde.HitBox.Intersects(kandar.HitBox))
             {
                 //Collision condition with Kandar
                 if (!kandar.isGettingHit)
                     kandar.isGettingHit = true;
             }
-            if (sferaGialla.HitBox.Intersects(kandar.HitBox))
+            if (sferaGialla.isActive && sferaGialla.HitBox.Intersects(kandar.HitBox))
             {
                 //Collision condition with Kandar
                 if (!kandar.isGettingHit)
