@@ -176,8 +176,8 @@ namespace Cast_Of_The_Seven_Godsends
             else
             {
                 polarMoves += 1.3f * (float)gameTime.ElapsedGameTime.TotalSeconds;
-                position.X += speed * (float)Math.Cos(angleMove) * -dirPolar;
-                position.Y += speed * (float)Math.Sin(angleMove) * -dirPolar;
+                position.X += speed * (float)Math.Cos(angleMove) * -dirPolar * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                position.Y += speed * (float)Math.Sin(angleMove) * -dirPolar * (float)gameTime.ElapsedGameTime.TotalSeconds;
                 if (polarMoves > maxPolarMoves)
                 {
                     polarMoves = 0; dirPolar *= -1;
