@@ -191,7 +191,7 @@ namespace Cast_Of_The_Seven_Godsends
             runAnimation = new Animation(cm.Load<Texture2D>("Graphics/Enemies/BronzeKnight/bronzeKnight_Run"), 0.07f, true);
             deathAnimation = new Animation(cm.Load<Texture2D>("Graphics/Enemies/BronzeKnight/bronzeKnight_death"), 0.10f, false);
             weaponAnimation = new Animation(cm.Load<Texture2D>("Graphics/Enemies/BronzeKnight/MultiBeamDrop"), 0.1f, true);
-            groundLocal = ground.Where(i => i.pointA.X >= 15800).ToArray();
+            groundLocal = ground.Where(i => i.pointB.X >= 8240).ToArray();
 
         }
         public override void Unloadcontent(Game game)
