@@ -70,6 +70,7 @@ namespace Cast_Of_The_Seven_Godsends
         public bool isInFinalDeath = false;
         public bool canPlayFinalDeath = false;
         public bool finalDeathPlayed = false;
+        private bool killBonusGiven = false;
 
         // particles n all
         BlackVenomParticleSystem[] piagheArmourParticles = new BlackVenomParticleSystem[2];
@@ -246,6 +247,7 @@ namespace Cast_Of_The_Seven_Godsends
             isInFinalDeath = false;
             canPlayFinalDeath = false;
             finalDeathPlayed = false;
+            killBonusGiven = false;
             isWaitingForKandar = true;
 
             isInPause = false;
@@ -630,7 +632,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (hitPoints <= 0)
                 {
-                    kandar.scorePoints += 1000 * (kandar.hasQuadrifoglio ? 2 : 1);
+                    if (!killBonusGiven) { kandar.scorePoints += 1000 * (kandar.hasQuadrifoglio ? 2 : 1); killBonusGiven = true; }
                     isFreezed = false;
                     freezeTime = 0;
                 }
@@ -661,7 +663,7 @@ namespace Cast_Of_The_Seven_Godsends
                 {
                     if (hitPoints <= 0)
                     {
-                        kandar.scorePoints += 1000 * (kandar.hasQuadrifoglio ? 2 : 1);
+                        if (!killBonusGiven) { kandar.scorePoints += 1000 * (kandar.hasQuadrifoglio ? 2 : 1); killBonusGiven = true; }
 
                         HandleCollisions(groundLocal, kandar);
                         // he doesn't leave on ground in 2n stage so this is  not called
@@ -692,7 +694,7 @@ namespace Cast_Of_The_Seven_Godsends
                         {
                             if (level == 6)
                                 groundToJump = groundLocal.Where(i => i.pointA.Y > CollisionBox.Y - 150 && i.pointA.Y < leftFoot.Y + 10
-                                    && i.pointA.X > leftFoot.Y - 700 && i.pointA.X < rightFoot.Y - 300).ToList();
+                                    && i.pointA.X > leftFoot.X - 700 && i.pointA.X < rightFoot.X - 300).ToList();
                             else if (level == 2)
                                 groundToJump = groundLocal.Where(i => i.pointA.Y > kandarFoot.Y - 600 && i.pointA.Y < kandarFoot.Y + 50
                                     && (i.pointA.X >= kandarFoot.X - 20 && i.pointB.X <= kandarFoot.X + 20)).ToList();
