@@ -112,7 +112,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             sprite.PlayAnimation(runAnimation);
             int chargeSpeed = 500;
-            if (isPoisoned) chargeSpeed /= 500;
+            if (isPoisoned) chargeSpeed /= 2;
             position.X += ((isWinded) ? 0 : 1) * chargeSpeed * direction * (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (Math.Abs(kandar.Position.X - Position.X) > 600 || Math.Abs(kandar.Position.X - Position.X) < 80) isCharging = false;
             if (Math.Abs(kandar.Position.X - Position.X) < 60)
