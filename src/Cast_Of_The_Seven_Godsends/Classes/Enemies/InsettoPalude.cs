@@ -184,6 +184,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > position.X) xdir = 1;
                 position.X += 10 * xdir;
                 position.Y = m * position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * xdir <= 0) position = kandar.blackHolePos;
                 if (System.Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && System.Math.Abs(kandar.blackHolePos.X - position.X) < 50) isActive = false;
             }
             else if(isWinded)
