@@ -526,6 +526,7 @@ namespace Cast_Of_The_Seven_Godsends
                 {
                     foreach(Weapon b in Bullet)
                     {
+                        if (!b.isActive) continue;
                         b.isActive = false;
                         cine.Add(b.bulletHitAnimation, b.HitBoxPosition, b.sprite, direction, b.scale, Color.White, 0);
                     }
