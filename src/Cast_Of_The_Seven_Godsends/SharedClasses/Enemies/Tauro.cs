@@ -775,7 +775,7 @@ namespace Cast_Of_The_Seven_Godsends
             isOnGround = false;
             for (int i = 0; i < groundLocal.Length; i++)
             {
-                GroundTile g = ground[i];
+                GroundTile g = groundLocal[i];
                 if ((g.pointA.X >= lFoot.X && g.pointA.X <= RightFoot.X) ||
                     (g.pointA.X <= lFoot.X && g.pointB.X >= RightFoot.X) ||
                     (g.pointB.X <= RightFoot.X && g.pointB.X >= lFoot.X)) grToCheck.Add(g);
