@@ -273,7 +273,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (ttd.isInFront != isInFront)
                 {
-                    break;
+                    continue;
                 }
 
                 origin = ttd.font.MeasureString(ttd.text) / 4f;
@@ -293,7 +293,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (ttd.isInFront != isInFront)
                 {
-                    break;
+                    continue;
                 }   
 
                 origin = ttd.font.MeasureString(ttd.text) / 4f;
