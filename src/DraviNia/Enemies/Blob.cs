@@ -623,7 +623,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 sprite.Animation.mustAnimate = false;
                 c = Color.Blue;
-                sprite.Draw(gameTime, sb, position, 0, 2f, se, c, isGameAnimatingSprites);
+                sprite.Draw(gameTime, sb, position, 0, scale, se, c, isGameAnimatingSprites);
             }
             else
             {
