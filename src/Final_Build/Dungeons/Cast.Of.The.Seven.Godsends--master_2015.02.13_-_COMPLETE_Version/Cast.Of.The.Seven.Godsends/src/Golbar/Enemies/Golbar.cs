@@ -931,7 +931,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (!isSpawned || isDying) return;
             isFlamed = false;
-            isFreezed = false;
+            if (freezeTime <= 0) isFreezed = false;
 
             foreach (Weapon wep in lb)
             {
@@ -1017,7 +1017,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 }
 
-                if (hitPoints <= 0 && isActive)
+                if (hitPoints <= 0 && isActive && !isDying)
                 {
                     kandar.scorePoints += 2000 * (kandar.hasQuadrifoglio ? 2 : 1);
                     isDying = true;
