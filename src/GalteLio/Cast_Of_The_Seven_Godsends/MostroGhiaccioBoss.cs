@@ -474,8 +474,9 @@ namespace Cast_Of_The_Seven_Godsends {
             else
                 direction = 1;
 
-            if (isPoisoned) speed /= 2f;
-            position.X += speed * direction;
+            float chargeSpeed = speed;
+            if (isPoisoned) chargeSpeed /= 2f;
+            position.X += chargeSpeed * direction;
 
             chargeMove++;
             if (chargeMove > maxChargeMove || sprite.FrameIndex > 6) {
