@@ -663,7 +663,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (fballShot[i].isActive)
                     fballShot[i].Move((float)gameTime.ElapsedGameTime.TotalSeconds, cine);
-                if (kandar.FamiglioBlackDemon.isActive)
+                if (kandar.FamiglioBlackDemon.isActive && fballShot[i].isActive)
                 {
                     if (fballShot[i].HitBox.Intersects(kandar.FamiglioBlackDemon.HitBox))
                     {
