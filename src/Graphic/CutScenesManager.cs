@@ -998,6 +998,7 @@ namespace Cast_Of_The_Seven_Godsends
                         {
                             // If there some exceptions -> the video is not playing
                             timer1 = 20;
+                            videoEmpPlayed = true;
                         }
                         timer1 += (float)gt.ElapsedGameTime.TotalSeconds;
                         // The videoEmp is 19 s
