@@ -334,6 +334,7 @@ namespace Cast_Of_The_Seven_Godsends
             this.isShootingChest = false;
             this.isShootingShield = false;
             this.isShootingWind = false;
+            this.isShootingBigChest = false;
             this.isReturning = false;
             this.isCausingShakeCamera = false;
             this.isGettinHit = false;
