@@ -124,7 +124,7 @@ namespace Cast_Of_The_Seven_Godsends
             if(levelNumber == 2)
             {
                 if (pioggiaSoundInstance.State == SoundState.Playing) pioggiaSoundInstance.Stop();
-                
+                if (cateneTorreSoundInstance.State == SoundState.Playing) cateneTorreSoundInstance.Stop();
             }
         }
         public void LoadContent(Game game, GraphicsDevice graphicsDevice, ContentManager cm, int levelNumber)
