@@ -429,8 +429,6 @@ namespace Cast_Of_The_Seven_Godsends
                 sprite.Animation.mustAnimate = true;
                 if (honeyBall.isActive)
                     honeyBall.Draw(sb, gameTime, isGameAnimatingSprites);
-                if (isWinded) rotation += 1;
-                sprite.Draw(gameTime, sb, position, rotation, sefx, c, isGameAnimatingSprites);
 
                 if (isBlackHoled)
                 {
