@@ -626,7 +626,7 @@ namespace Cast_Of_The_Seven_Godsends
                     isHitting = !checkForStopAnimation(hitAnimation);
 
                 if (isBlocking)
-                    isBlocking = !checkForStopAnimation(blockAnimation);
+                    isBlocking = !checkForStopAnimation(sprite.Animation == blockDownAnimation ? blockDownAnimation : blockAnimation);
 
 
                 //Altezza massima
