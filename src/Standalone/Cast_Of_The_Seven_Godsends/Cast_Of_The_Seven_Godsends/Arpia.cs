@@ -478,8 +478,8 @@ namespace Cast_Of_The_Seven_Godsends
                     }
                     else
                     {
-                        limiteDX = position.X + 500;
-                        limiteSX = position.X - 500;
+                        limiteDX = (limiteDX + limiteSX) / 2 + 500;
+                        limiteSX = limiteDX - 1000;
                         maxAccelerazioneX = 8;
                         maxAccelerazioneY = 8;
                         maxSpeedX = 23;
