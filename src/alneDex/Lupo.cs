@@ -541,6 +541,9 @@ namespace Cast_Of_The_Seven_Godsends
                                 {
                                     isCharging = true;
                                     timeBeforeCharge = 0;
+                                    direction = 1;
+                                    if (kandar.Position.X < position.X) direction = -1;
+                                    facing = direction;
                                 }
                             }
                             if (isCharging)
