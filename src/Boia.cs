@@ -566,6 +566,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (kandar.blackHolePos.X > Position.X) directionX = 1;
                         position.X += 10 * directionX;
                         position.Y = (m * Position.X) + q;
+                        if ((kandar.blackHolePos.X - position.X) * directionX <= 0) position = kandar.blackHolePos;
 
                         if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - Position.X) < 50) isEnemyActive = false;
                     }

@@ -431,6 +431,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 position.X += 10 * dir;
                 position.Y = m * Position.X + b;
+                if ((kandar.blackHolePos.X - position.X) * dir <= 0) position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - Position.X) < 50)
                     isActive = false;

@@ -150,6 +150,7 @@ namespace Cast_Of_The_Seven_Godsends {
                 if (kandar.blackHolePos.X > position.X) blackHoleFacing = 1;
                 position.X += 10 * blackHoleFacing;
                 position.Y = m * position.X + B;
+                if ((kandar.blackHolePos.X - position.X) * blackHoleFacing <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) isActive = false;
             } else if (isWinded) {
                 position.X += 10 * facing;

@@ -324,6 +324,7 @@ namespace Cast_Of_The_Seven_Godsends
                 // Calcolo i punti del nemico per rimanere sulla retta
                 position.X += 10 * directionBlackHole;
                 position.Y = m * Position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * directionBlackHole <= 0) position = kandar.blackHolePos;
 
                 // Se il black hole mi ha assorbito, mi disattivo
                 if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - Position.X) < 50) isActive = false;

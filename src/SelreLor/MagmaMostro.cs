@@ -420,6 +420,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if(kandar.blackHolePos.X > position.X) d=1;
                 position.X+=10*d;
                 position.Y = y*position.X+n;
+                if ((kandar.blackHolePos.X - position.X) * d <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y ) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) isEnemyActive=false;
             }
             else

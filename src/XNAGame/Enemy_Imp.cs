@@ -235,6 +235,7 @@ namespace Cast_Of_The_Seven_Godsends
                 
                 position.X += 10*verso;
                 position.Y = m * position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * verso <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y-position.Y )< 80 && Math.Abs(kandar.blackHolePos.X - position.X)<50) isEnemyActive = false;
              
             }

@@ -460,6 +460,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > Position.X) d = 1;
                 position.X += 10 * d;
                 position.Y = a * Position.X + b;
+                if ((kandar.blackHolePos.X - position.X) * d <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - Position.X) < 50)
                     isEnemyActive = false;
             }

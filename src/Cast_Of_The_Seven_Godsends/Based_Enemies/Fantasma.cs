@@ -243,6 +243,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 this.position.X += 10*z;
                 this.position.Y = (m * this.Position.X) + q;
+                if ((kandar.blackHolePos.X - this.position.X) * z <= 0) this.position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - this.Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - this.Position.X) < 50)
                     this.isActive = false;

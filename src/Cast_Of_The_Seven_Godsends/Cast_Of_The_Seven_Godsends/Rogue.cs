@@ -697,6 +697,7 @@ namespace Cast_Of_The_Seven_Godsends
                     factorX = 1;
                 position.X += 10 * factorX;
                 position.Y = m * position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * factorX <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50)
                     isEnemyActive = false;
             }

@@ -446,6 +446,7 @@ namespace Cast_Of_The_Seven_Godsends
                 }
                 position.X += 10 * signX;
                 position.Y = slope * Position.X + yIntercept;
+                if ((kandar.blackHolePos.X - position.X) * signX <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 &&
                     Math.Abs(kandar.blackHolePos.X - Position.X) < 50)
                     isActive = false;

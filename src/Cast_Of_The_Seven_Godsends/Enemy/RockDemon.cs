@@ -559,6 +559,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (kandar.blackHolePos.X > position.X) dirtemp = 1;
                     position.X += 10 * dirtemp;
                     position.Y = (GradAngle * position.X) + k;
+                    if ((kandar.blackHolePos.X - position.X) * dirtemp <= 0) position = kandar.blackHolePos;
 
                     if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) isEnemyActive = false;
 

@@ -551,6 +551,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                         position.X += 10 * h;
                         position.Y = (k * position.X + j);
+                        if ((kandar.blackHolePos.X - position.X) * h <= 0) position = kandar.blackHolePos;
 
                         if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) isEnemyActive = false;
                         return;

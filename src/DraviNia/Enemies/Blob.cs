@@ -384,6 +384,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 position.X += 10 * direz;
                 position.Y = (m * position.X) + c;
+                if ((kandar.blackHolePos.X - position.X) * direz <= 0) position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && 
                     Math.Abs(kandar.blackHolePos.X - position.X) < 50)

@@ -262,6 +262,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 position.X += 10 * sign;
                 position.Y = m * position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * sign <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50)
                     isActive = false;
             }

@@ -564,6 +564,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > position.X) versor = +1;
                 position.X += 10 * versor;
                 position.Y = m * position.X + n;
+                if ((kandar.blackHolePos.X - position.X) * versor <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) 
                     isEnemyActive = false;
             }

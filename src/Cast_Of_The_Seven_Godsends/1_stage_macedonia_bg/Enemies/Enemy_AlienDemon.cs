@@ -581,6 +581,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > Position.X) direK = 1;
                 position.X += 10 * direK;
                 position.Y = mXX * Position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * direK <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - Position.X) < 50) isActive = false;
             }
             else if (isSpawning)

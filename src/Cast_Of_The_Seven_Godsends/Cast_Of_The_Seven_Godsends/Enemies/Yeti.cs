@@ -640,6 +640,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 position.X += 10 * dir;
                 position.Y = angular * position.X + intercept;
+                if ((kandar.blackHolePos.X - position.X) * dir <= 0) position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50)
                     isEnemyActive = false;

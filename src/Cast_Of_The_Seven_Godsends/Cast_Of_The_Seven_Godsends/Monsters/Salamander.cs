@@ -299,6 +299,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > position.X) forwardDir = 1;
                 position.X += 10 * forwardDir;
                 this.position.Y = m * this.position.X + q;// MOVE IN THE PARABOLA
+                if ((kandar.blackHolePos.X - this.position.X) * forwardDir <= 0) this.position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - position.X) < 50) isEnemyActive = false;
             }
             else

@@ -592,6 +592,7 @@ namespace Cast_Of_The_Seven_Godsends
                     rif = 1;
                 position.X += (int)10 * rif;
                 position.Y = m * position.X + c;
+                if ((kandar.blackHolePos.X - position.X) * rif <= 0) position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 && (Math.Abs(kandar.blackHolePos.X - position.X) < 50))
                     this.isActive = false;

@@ -447,6 +447,7 @@ namespace Cast_Of_The_Seven_Godsends
                     way = 1;
                 position.X += 10 * way;
                 position.Y = m * this.Position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * way <= 0) position = kandar.blackHolePos;
                 if (Math.Abs(kandar.blackHolePos.Y - this.Position.Y) < 80 && Math.Abs(kandar.blackHolePos.X - this.Position.X) < 50)
                     isActive = false;
             }

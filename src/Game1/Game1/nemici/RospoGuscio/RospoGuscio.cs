@@ -282,6 +282,7 @@ namespace Cast_Of_The_Seven_Godsends
                     j = 1;
                 position.X += 10 * j;
                 position.Y = m * position.X + q;
+                if ((kandar.blackHolePos.X - position.X) * j <= 0) position = kandar.blackHolePos;
 
                 if (Math.Abs(kandar.blackHolePos.Y - position.Y) < 80 &&
                     Math.Abs(kandar.blackHolePos.X - position.X) < 50)

@@ -204,6 +204,7 @@ namespace Cast_Of_The_Seven_Godsends
                     xOption = 1;
                 this.position.X = this.position.X + 10 * xOption;
                 this.position.Y = angAlfa * this.Position.X + bBeta;
+                if ((kandar.blackHolePos.X - this.position.X) * xOption <= 0) this.position = kandar.blackHolePos;
 
                 if (Math.Abs((kandar.blackHolePos.Y - this.Position.Y)) < 80f && Math.Abs((kandar.blackHolePos.X - this.Position.X)) < 50f)
                 {
