@@ -591,13 +591,15 @@ namespace Cast_Of_The_Seven_Godsends
                 if (accelerazioneY > 6)
                     accelerazioneY = 6;
 
+                float accX = accelerazioneX;
+                float accY = accelerazioneY;
                 if (isPoisoned)
                 {
-                    accelerazioneX /= 2;
-                    accelerazioneY /= 2;
+                    accX /= 2;
+                    accY /= 2;
                 }
 
-                position = new Vector2(Position.X + accelerazioneX * directionX, Position.Y + accelerazioneY * directionY);
+                position = new Vector2(Position.X + accX * directionX, Position.Y + accY * directionY);
 
                 if (Position.Y >= limiteBassoSalto)
                 {
