@@ -355,7 +355,7 @@ namespace Cast_Of_The_Seven_Godsends
                     else {
                         if (!isBlocking)
                         {
-                            if (Math.Abs(kandar.Position.X - Position.X) <= 400 && Math.Abs(kandar.HitBox.Y - CollisionBox.Y) < 180 && !isHitting && !isCharging && !isShooting) isCharging = true;
+                            if (Math.Abs(kandar.Position.X - Position.X) <= 400 && Math.Abs(kandar.HitBox.Y - CollisionBox.Y) < 180 && !isHitting && !isCharging && !isShooting) { isCharging = true; direction = 1; if (kandar.Position.X < position.X) direction = -1; facing = direction; }
                             if (isCharging) Charge(kandar, gameTime);
                             if (isHitting) Attack();
                             if (isShooting) Shoot(kandar, gameTime, cine, audio);
