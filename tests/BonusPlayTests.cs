@@ -9,7 +9,7 @@ using static Cast_Of_The_Seven_Godsends.Tests.GameFixture;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
-    // Issue 6: the bonuses of level 1 as a player meets them through Main (Play Game, then the keys of the settings held frame by frame).
+    // The bonuses of level 1 as a player meets them through Main (Play Game, then the keys of the settings held frame by frame).
     [Collection("Game")]
     public class BonusPlayTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
-    // Issue 7: level 1 played from the intro to its end, through Main as Play Game opens it.
+    // Level 1 played from the intro to its end, through Main as Play Game opens it.
     [Collection("Game")]
     public class LevelEndTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
-    // Issue 2: the main menu and its screens, driven with keys through the screen framework.
+    // The main menu and its screens, driven with keys through the screen framework.
     [Collection("Game")]
     public class MenuTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
-    // Issue 8: classes of other versions that level-1 play reaches, through the place that calls them.
+    // Classes of other versions that level-1 play reaches, through the place that calls them.
     [Collection("Game")]
     public class OtherVersionTests
     {

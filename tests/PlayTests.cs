@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Cast_Of_The_Seven_Godsends.Tests
 {
-    // Issue 6: Kandar in level 1 through the real screens (Play Game → LoadingScreen → Main), keys held frame by frame.
+    // Kandar in level 1 through the real screens (Play Game → LoadingScreen → Main), keys held frame by frame.
     [Collection("Game")]
     public class PlayTests
     {
