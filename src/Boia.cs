@@ -411,7 +411,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (bullet.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         strEffect.Clear();
@@ -595,7 +595,7 @@ namespace Cast_Of_The_Seven_Godsends
                             //stamordimento MaxBlinkFreezeTime
                             if (isFreezed)
                             {
-                                if (freezeTime < 4f / 3f)
+                                if (freezeTime < MaxFreezeTime / 3f)
                                 {
                                     if (sFrz <= 0)
                                     {

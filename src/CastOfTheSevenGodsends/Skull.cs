@@ -410,7 +410,7 @@ namespace Cast_Of_The_Seven_Godsends
                         sHit.Append("FROZEN!");
                         txtToDraw.Add(sHit, 1f, new Vector2(CollisionBox.X + (CollisionBox.Width / 2), w.Position.Y - 40f), 20, Color.Blue, true, w.facing, true);
                         isFreezed = true;
-                        freezeTime = 4f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                     }
 
@@ -449,7 +449,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (isFreezed)
             {
-                if (freezeTime < 4.0f / 3.0f)
+                if (freezeTime < MaxFreezeTime / 3.0f)
                 {
                     if (sFrz <= 0)
                     {

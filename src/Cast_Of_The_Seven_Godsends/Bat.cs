@@ -132,7 +132,7 @@ namespace Cast_Of_The_Seven_Godsends {
                     }
                     if (w.mustFreeze && !isFreezed) {
                         isFreezed = true;
-                        freezeTime = 4.0f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");
@@ -158,7 +158,7 @@ namespace Cast_Of_The_Seven_Godsends {
                 if (Math.Abs(kandar.Position.X - position.X) > 1500 || Math.Abs(kandar.Position.Y - position.Y) > 800) isActive = false;
             } else {
                 if (isFreezed) {
-                    if (freezeTime < 4f / 3) {
+                    if (freezeTime < MaxFreezeTime / 3) {
                         if (sFrz <= 0) {
                             vFrz *= -1;
                             position.X += vFrz;

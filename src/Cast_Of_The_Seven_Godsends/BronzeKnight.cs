@@ -512,7 +512,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (Arma.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         this.strEffect.Clear(); this.strEffect.Append("FROZEN!");
                         txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width/2, Arma.Position.Y - 40), 20f, Color.Blue, true, Arma.facing, true);
@@ -577,7 +577,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (this.isFreezed)
                 {
-                    if (this.freezeTime < 1.3333334f)
+                    if (this.freezeTime < MaxFreezeTime / 3f)
                     {
                         if (sFrz <= 0)
                         {

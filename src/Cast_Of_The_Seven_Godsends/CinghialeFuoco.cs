@@ -297,7 +297,7 @@ namespace Cast_Of_The_Seven_Godsends
                             if (bulletLoop.mustFreeze && !isFreezed)
                             {
                                 isFreezed = true;
-                                freezeTime = 4f;
+                                freezeTime = MaxFreezeTime;
                                 blinkFreezeTimer = MaxBlinkFreezeTime;
 
                                 strEffect.Clear();

@@ -642,7 +642,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (b.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         strEffect.Clear(); strEffect.Append("FROZEN!");
@@ -687,7 +687,7 @@ namespace Cast_Of_The_Seven_Godsends
                                         if (b.mustFreeze && !isFreezed)
                                         {
                                             isFreezed = true;
-                                            freezeTime = 4;
+                                            freezeTime = MaxFreezeTime;
                                             blinkFreezeTimer = MaxBlinkFreezeTime;
                                         }
                                     }
@@ -728,7 +728,7 @@ namespace Cast_Of_The_Seven_Godsends
                             if (b.mustFreeze && !isFreezed)
                             {
                                 isFreezed = true;
-                                freezeTime = 4;
+                                freezeTime = MaxFreezeTime;
                                 blinkFreezeTimer = MaxBlinkFreezeTime;
 
                                 strEffect.Clear(); strEffect.Append("FROZEN!");
@@ -793,7 +793,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (b.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
 
                             strEffect.Clear(); strEffect.Append("FROZEN!");
@@ -828,7 +828,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (isFreezed)
             {
-                if (freezeTime < 4.0f / 3.0f)
+                if (freezeTime < MaxFreezeTime / 3.0f)
                 {
                     if (sFrz <= 0) { vFrz *= -1; position.X += vFrz; }
                     sFrz *= -1;

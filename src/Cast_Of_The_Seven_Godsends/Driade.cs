@@ -421,7 +421,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (b.mustFreeze == true && isFreezed == false)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear();
                             strEffect.Append("FROZEN!");
@@ -485,7 +485,7 @@ namespace Cast_Of_The_Seven_Godsends
                         timeToNextSpawn -= (Single)gameTime.ElapsedGameTime.TotalSeconds;
                     if (isFreezed)
                     {
-                        if (freezeTime < 4.0f / 3.0f)
+                        if (freezeTime < MaxFreezeTime / 3.0f)
                         {
                             if (sFrz <= 0)
                             {

@@ -362,7 +362,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (w.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4f;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear(); strEffect.Append("FROZEN!"); txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width/2, w.Position.Y-40), 20, Color.Blue, true, w.facing, true);
                         }
@@ -476,7 +476,7 @@ namespace Cast_Of_The_Seven_Godsends
                 {
                     if (isFreezed)
                     {
-                        if (freezeTime < 1.3333334f)
+                        if (freezeTime < MaxFreezeTime / 3f)
                         {
                             if (sFrz <= 0)
                             {

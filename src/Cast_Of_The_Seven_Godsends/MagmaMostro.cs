@@ -335,7 +335,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (b.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear(); strEffect.Append("FROZEN!");
                             txtToDraw.Add(strEffect, 1, new Vector2(CollisionBox.X + CollisionBox.Width / 2, b.Position.Y - 40), 20, Color.Blue, true, b.facing, true);

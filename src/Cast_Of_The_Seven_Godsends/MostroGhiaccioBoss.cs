@@ -746,7 +746,7 @@ namespace Cast_Of_The_Seven_Godsends {
                 }
 
                 if (isFreezed) {
-                    if (freezeTime < 1.3333334f) {
+                    if (freezeTime < MaxFreezeTime / 3f) {
                         if (sFrz <= 0f) {
                             vFrz *= -1f;
                             position.X += vFrz;

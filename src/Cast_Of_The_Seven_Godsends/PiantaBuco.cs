@@ -107,7 +107,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (isFreezed)
             {
-                if (freezeTime < 4f * 1.0f / 3.0f)
+                if (freezeTime < MaxFreezeTime / 3.0f)
                 {
                     if (sFrz <= 0f)
                     {
@@ -284,7 +284,7 @@ namespace Cast_Of_The_Seven_Godsends
                     {
                         isFreezed = true;
 
-                        freezeTime = 4.0f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         strEffect.Clear();

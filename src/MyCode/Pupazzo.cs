@@ -256,7 +256,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (w.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4.0f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         { strEffect.Clear(); strEffect.Append("FROZEN!"); txtToDraw.Add(strEffect, 1.0f, new Vector2(CollisionBox.X + CollisionBox.Width / 2, w.Position.Y - 40), 20f, Color.Blue, true, w.facing, true); }
@@ -296,7 +296,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (isFreezed)
             {
-                if (freezeTime < (float)(MaxFreezeTime / 3.0f))
+                if (freezeTime < MaxFreezeTime / 3.0f)
                 {
                     if (sFrz <= 0)
                     {
@@ -308,7 +308,7 @@ namespace Cast_Of_The_Seven_Godsends
                 }
 
                 if (freezeTime > 0)
-                    freezeTime = (float)Math.Max(0, freezeTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
+                    freezeTime = Math.Max(0, freezeTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                 blinkFreezeTimer = Math.Max(0, blinkFreezeTimer - (float)gameTime.ElapsedGameTime.TotalSeconds);
 
                 if (freezeTime <= 0)

@@ -187,7 +187,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if(a.mustFreeze && !isFreezed) {
                             sHit.Clear(); sHit.Append("FROZEN!");
                             txtToDraw.Add(sHit, 1, new Vector2(CollisionBox.X+CollisionBox.Width/2, a.Position.Y - 40), 20, Color.Blue, true, a.facing, true);
-                            isFreezed = true; freezeTime = 4; blinkFreezeTimer = MaxBlinkFreezeTime;
+                            isFreezed = true; freezeTime = MaxFreezeTime; blinkFreezeTimer = MaxBlinkFreezeTime;
                         }
                     }
                  
@@ -246,7 +246,7 @@ namespace Cast_Of_The_Seven_Godsends
             }
             else {
                 if (isFreezed) {
-                    if (freezeTime < 4 / 3f) { if (sFrz <= 0) { vFrz *= -1; position.X += vFrz; } sFrz *= -1; }
+                    if (freezeTime < MaxFreezeTime / 3f) { if (sFrz <= 0) { vFrz *= -1; position.X += vFrz; } sFrz *= -1; }
                     if (freezeTime > 0) freezeTime = Math.Max(0, freezeTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                     blinkFreezeTimer = Math.Max(0, blinkFreezeTimer - (float)gameTime.ElapsedGameTime.TotalSeconds);
                     if (freezeTime <= 0) isFreezed = false;

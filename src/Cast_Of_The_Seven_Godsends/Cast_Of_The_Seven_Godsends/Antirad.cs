@@ -465,7 +465,7 @@ namespace Cast_Of_The_Seven_Godsends
                         deathColor.G = 250;
                         deathColor.B = 250;
                         isFreezed = true;
-                        freezeTime = 4f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");

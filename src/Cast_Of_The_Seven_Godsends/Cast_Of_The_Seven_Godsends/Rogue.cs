@@ -622,7 +622,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (w.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear();
                             strEffect.Append("FROZEN!");
@@ -742,7 +742,7 @@ namespace Cast_Of_The_Seven_Godsends
                     //Update Freeze
                     if (isFreezed)
                     {
-                        if (freezeTime < 1.3333334f)
+                        if (freezeTime < MaxFreezeTime / 3f)
                         {
                             if (sFrz <= 0)
                             {

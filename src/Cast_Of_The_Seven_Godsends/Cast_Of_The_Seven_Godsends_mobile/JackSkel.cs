@@ -413,7 +413,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (bullet.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear();
                             strEffect.Append("FROZEN!");

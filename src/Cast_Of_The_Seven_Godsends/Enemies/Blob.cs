@@ -350,7 +350,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (!isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4f;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
 
                             strEffect.Clear();
@@ -417,7 +417,7 @@ namespace Cast_Of_The_Seven_Godsends
                 
                 if (isFreezed)
                 {
-                    if (freezeTime < 1.3333334f)
+                    if (freezeTime < MaxFreezeTime / 3f)
                     {
                         if (sFrz <= 0)
                         {

@@ -525,7 +525,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (bullet.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4.0f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         strEffect.Clear();
@@ -619,7 +619,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (isFreezed)
                 {
-                    if (freezeTime < 4.0f / 3.0f)
+                    if (freezeTime < MaxFreezeTime / 3.0f)
                     {
                         if (sFrz <= 0)
                         {

@@ -697,7 +697,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isFreezed)
             {
 
-                if (freezeTime < 4.0f / 3.0f)
+                if (freezeTime < MaxFreezeTime / 3.0f)
                 {
 
                     //Blinking logic. When you are frozen, you appear to blink.
@@ -1036,7 +1036,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (wep.mustFreeze && !isFreezed)
                 {
                     isFreezed = true;
-                    freezeTime = 4.0f;
+                    freezeTime = MaxFreezeTime;
                     blinkFreezeTimer = MaxBlinkFreezeTime;
                 }
             }

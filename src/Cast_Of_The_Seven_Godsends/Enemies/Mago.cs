@@ -1004,7 +1004,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (b.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4f;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                         }
                     }
@@ -1293,7 +1293,7 @@ namespace Cast_Of_The_Seven_Godsends
                             if (isFreezed)
                             {
                                 
-                                if (freezeTime < 4f / 3f)
+                                if (freezeTime < MaxFreezeTime / 3f)
                                 {
                                     if (sFrz <= 0)
                                     {

@@ -381,7 +381,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (b.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");
@@ -603,7 +603,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                     if (isFreezed)
                     {
-                        if (freezeTime < 4.0f / 3)
+                        if (freezeTime < MaxFreezeTime / 3)
                         {
                             if (sFrz <= 0)
                             {

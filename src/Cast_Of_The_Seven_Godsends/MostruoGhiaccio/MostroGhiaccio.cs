@@ -596,7 +596,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                         if (isFreezed)
                         {
-                            if (freezeTime < 4.0 / 3.0)
+                            if (freezeTime < MaxFreezeTime / 3.0)
                             {
                                 if (sFrz <= 0)
                                 {

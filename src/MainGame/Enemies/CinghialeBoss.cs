@@ -445,7 +445,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (b.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                     }
                 }

@@ -226,7 +226,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (!isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4f;
+                            freezeTime = MaxFreezeTime;
 
                             blinkFreezeTimer = MaxBlinkFreezeTime;
 
@@ -282,7 +282,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (isFreezed)
                 {
-                    if (freezeTime < 4f / 3)
+                    if (freezeTime < MaxFreezeTime / 3)
                     {
                         if (sFrz <= 0f)
                         {

@@ -370,7 +370,7 @@ namespace Cast_Of_The_Seven_Godsends
                         }
                         if (b.mustFreeze && !isFreezed)
                         {
-                            isFreezed = true; freezeTime = 4f; blinkFreezeTimer = MaxBlinkFreezeTime;
+                            isFreezed = true; freezeTime = MaxFreezeTime; blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear();
                             strEffect.Append("FROZEN!");
                             txtToDraw.Add(strEffect, 1.0f, new Vector2(CollisionBox.X + CollisionBox.Width / 2, b.Position.Y - 40), 20f, Color.Blue, true, b.facing, true);
@@ -589,7 +589,7 @@ namespace Cast_Of_The_Seven_Godsends
                 #region Attack and Update
                 if (isFreezed)
                 {
-                    if (freezeTime < 0.2f * 20 / 3f)
+                    if (freezeTime < MaxFreezeTime / 3f)
                     {
                         if (sFrz <= 0)
                         {

@@ -710,7 +710,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (w.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                         }
                     }

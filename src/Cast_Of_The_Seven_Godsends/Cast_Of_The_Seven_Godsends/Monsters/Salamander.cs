@@ -234,7 +234,7 @@ namespace Cast_Of_The_Seven_Godsends
                             if (bullet.mustFreeze && !isFreezed)
                             {
                                 isFreezed = true;
-                                freezeTime = 4f;
+                                freezeTime = MaxFreezeTime;
                                 blinkFreezeTimer = MaxBlinkFreezeTime;
                                 strEffect.Clear(); strEffect.Append("FROZEN!");
                                 txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width / 2, bullet.Position.Y - 40),
@@ -306,7 +306,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (isFreezed)
                 {
-                    if (freezeTime < 4f / 3)
+                    if (freezeTime < MaxFreezeTime / 3)
                     {
                         if (sFrz <= 0) { vFrz *= -1; position.X += vFrz; }
                         sFrz *= -1;

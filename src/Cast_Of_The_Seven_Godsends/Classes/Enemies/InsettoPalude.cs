@@ -158,7 +158,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (a.mustFreeze && !isFreezed)
                     {
                         isFreezed = true;
-                        freezeTime = 4f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
 
                         strEffect.Clear();
@@ -204,7 +204,7 @@ namespace Cast_Of_The_Seven_Godsends
                 else
                 {
                     #region freezing
-                    if (freezeTime < 4f / 3)
+                    if (freezeTime < MaxFreezeTime / 3)
                     {
                         if (sFrz <= 0) { vFrz *= -1; position.X += vFrz; }
                         sFrz *= -1;

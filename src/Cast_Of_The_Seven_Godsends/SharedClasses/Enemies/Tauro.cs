@@ -548,7 +548,7 @@ namespace Cast_Of_The_Seven_Godsends
                                     strEffect.Append("FROZEN!");
                                     txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width / 2, b.Position.Y - 40), 20f, Color.Blue, true, b.facing, true);
                                     isFreezed = true;
-                                    freezeTime = 4f;
+                                    freezeTime = MaxFreezeTime;
                                     blinkFreezeTimer = MaxBlinkFreezeTime; 
                                 }
                             }
@@ -633,7 +633,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (isFreezed)
                 {
-                    if (freezeTime < 4f / 3f) //Sta ghiacciando
+                    if (freezeTime < MaxFreezeTime / 3f) //Sta ghiacciando
                     {
                         if (sFrz <= 0) //1 o 0
                         {

@@ -250,7 +250,7 @@ namespace Cast_Of_The_Seven_Godsends
                         if (l.mustFreeze && !isFreezed)
                         {
                             isFreezed = true;
-                            freezeTime = 4;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                             strEffect.Clear(); strEffect.Append("FROZEN!");
                             txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width / 2,

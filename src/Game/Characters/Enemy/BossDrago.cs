@@ -780,7 +780,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if (v.mustFreeze == true && isFreezed == false)
                     {
                         isFreezed = true;
-                        freezeTime = 4.0f;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                     }
                 }
@@ -860,7 +860,7 @@ namespace Cast_Of_The_Seven_Godsends
                     //per l'ICE
                     if (isFreezed)
                     {
-                        if (freezeTime < (4.0f / 3.0f)) //se inizia ad essere prossimo a un terzo del freeze timer
+                        if (freezeTime < (MaxFreezeTime / 3.0f)) //se inizia ad essere prossimo a un terzo del freeze timer
                         {
                             if (sFrz <= 0)
                             {

@@ -351,7 +351,7 @@ namespace Cast_Of_The_Seven_Godsends
                     if ((b.mustFreeze) && (!isFreezed))
                     {
                         isFreezed = true;
-                        freezeTime = 4;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");
@@ -395,7 +395,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (isFreezed)
                 {
-                    if (freezeTime < 1.3333334f)
+                    if (freezeTime < MaxFreezeTime / 3f)
                     {
                         if (sFrz <= 0)
                         {

@@ -183,7 +183,7 @@ namespace Cast_Of_The_Seven_Godsends
                     {
                         isFreezed = true;
 
-                        freezeTime = 4;
+                        freezeTime = MaxFreezeTime;
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");
@@ -226,7 +226,7 @@ namespace Cast_Of_The_Seven_Godsends
                 {
                     if (isFreezed)
                     {
-                        if (freezeTime < 4.0f / 3.0f)
+                        if (freezeTime < MaxFreezeTime / 3.0f)
                         {
                             if (sFrz <= 0) { vFrz *= -1f; this.position.X += vFrz; }
                             sFrz *= -1;

@@ -780,7 +780,7 @@ namespace Cast_Of_The_Seven_Godsends {
                         }
                         if (b.mustFreeze && !isFreezed) {
                             isFreezed = true;
-                            freezeTime = 4f;
+                            freezeTime = MaxFreezeTime;
                             blinkFreezeTimer = MaxBlinkFreezeTime;
                         }
                         deathColor = Color.White;
@@ -881,7 +881,7 @@ namespace Cast_Of_The_Seven_Godsends {
 
                 //FREEZED
                 if (isFreezed) {
-                    if (freezeTime < 4f / 3f) {
+                    if (freezeTime < MaxFreezeTime / 3f) {
                         if (sFrz <= 0) {
                             vFrz *= -1;
                             position.X += vFrz;
@@ -949,7 +949,7 @@ namespace Cast_Of_The_Seven_Godsends {
                         Jump();
 
                     if (isFreezed) {
-                        if (freezeTime < 4f / 3f) {
+                        if (freezeTime < MaxFreezeTime / 3f) {
                             if (sFrz <= 0) {
                                 vFrz *= -1;
                                 position.X += vFrz;
