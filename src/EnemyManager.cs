@@ -274,7 +274,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             difficulty = diff;
             maxTimerSkullSpawn = 1.5f; 
-            if ((int)difficulty >= 4) maxTimerSkullSpawn = 0.5f;
+            if (difficulty >= Difficulty.Hard) maxTimerSkullSpawn = 0.5f;
             if (difficulty == Difficulty.Easy) maxTimerSkullSpawn = 3f;
 
             maxTimerJackSkelSpawn = 8f / (int)difficulty;
@@ -824,7 +824,7 @@ namespace Cast_Of_The_Seven_Godsends
                         }
                     }
                     //easy non li carico
-                    if ((int)difficulty < 2)
+                    if (difficulty < Difficulty.Normal)
                     {
                         tauro[1].isActive = false;
                         tauro[2].isActive = false;
@@ -847,7 +847,7 @@ namespace Cast_Of_The_Seven_Godsends
                     troll[0].position = new Vector2(9947, 100);
                     troll[1].position = new Vector2(10548, 35);
                     
-                    if ((int)difficulty < 4)
+                    if (difficulty < Difficulty.Hard)
                     {
                         troll[0].isActive = false;
                         troll[0].isEnemyActive = false;
@@ -900,7 +900,7 @@ namespace Cast_Of_The_Seven_Godsends
                     imp[27].position = new Vector2(17300, -600);
                     imp[28].position = new Vector2(17600, -700);
                     
-                    if ((int)difficulty < 4)
+                    if (difficulty < Difficulty.Hard)
                     {
                         
                         imp[0].isActive = false;

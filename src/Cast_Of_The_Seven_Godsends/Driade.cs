@@ -230,7 +230,7 @@ namespace Cast_Of_The_Seven_Godsends
             rotation = 0;
             hitPoints = 30;
             if (difficulty == Difficulty.Easy) hitPoints = 20;
-            if ((Int32)difficulty >= 4) hitPoints = 40;
+            if (difficulty >= Difficulty.Hard) hitPoints = 40;
             isHitting = false;
             isOnGround = false;
             isSpawning = true;

@@ -75,7 +75,7 @@ namespace Cast_Of_The_Seven_Godsends
             // Change the value by two because we want to have only Easy, Normal and Hard. We'll skip Retrogamer
             currentDifficulty += 2;
 
-            if ((int)currentDifficulty > 6)
+            if (currentDifficulty > Difficulty.Retrogamer)
                 currentDifficulty = Difficulty.Easy;
 
             GetDifficulty = currentDifficulty;

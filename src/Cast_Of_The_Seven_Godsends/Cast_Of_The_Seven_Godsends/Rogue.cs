@@ -282,7 +282,7 @@ namespace Cast_Of_The_Seven_Godsends
             facing = -1;
             direction = -1;
             hitPoints = 16*10;
-            if ((int)difficulty < 4)
+            if (difficulty < Difficulty.Hard)
                 hitPoints = 10*10;
             if (difficulty == Difficulty.Easy)
                 hitPoints = 7*10;
@@ -377,7 +377,7 @@ namespace Cast_Of_The_Seven_Godsends
             offWeapons[0].speed = 15;
             offWeapons[0].acceleration = 0;
 
-            if ((int)difficulty < 4)
+            if (difficulty < Difficulty.Hard)
             {
                 offWeapons[0].speed = 13;
                 hitAnimation.FrameTime = 0.075f;

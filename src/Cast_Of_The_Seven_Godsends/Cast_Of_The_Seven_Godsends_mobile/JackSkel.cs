@@ -187,7 +187,7 @@ namespace Cast_Of_The_Seven_Godsends
                     position.X = posKandar.X + n.Next(-1000, -700);
                 else position.X = posKandar.X + n.Next(700, 1000);
 
-                if ((int)diff < 4)
+                if (diff < Difficulty.Hard)
                     hitPoints = 30f;
             }
 

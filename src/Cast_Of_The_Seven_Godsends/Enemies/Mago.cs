@@ -659,7 +659,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 for (int i = 0; i < thunderPosition.Length; i++)
                 {
-                    thunderPosition[i].Y += (Int32)((int)this.difficulty >= 4 ? 1100 : !isInPoseForShotSkeleton ? 560 : 1100) * (Single)gt.ElapsedGameTime.TotalSeconds;
+                    thunderPosition[i].Y += (this.difficulty >= Difficulty.Hard ? 1100 : !isInPoseForShotSkeleton ? 560 : 1100) * (Single)gt.ElapsedGameTime.TotalSeconds;
                 }
             }
         }

@@ -329,14 +329,14 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.Position.X - position.X > 4000) isActive = false;
                 if (!isFreezed)
                 {
-                    if (!spit.isActive && !isHitting && (int) difficulty >= 2)
+                    if (!spit.isActive && !isHitting && difficulty >= Difficulty.Normal)
                     {
                         timeBeforeShot += (float) gameTime.ElapsedGameTime.TotalSeconds;
                         if (timeBeforeShot > maxTimeBeforeShot)
                         {
                             timeBeforeShot = 0;
                             int maxDistanceToShoot = 260;
-                            if ((int) difficulty >= 4) maxDistanceToShoot = 560;
+                            if (difficulty >= Difficulty.Hard) maxDistanceToShoot = 560;
                             if (Math.Abs(kandar.Position.X - position.X) > 250
                                 && Math.Abs(kandar.Position.Y - position.Y) > 120
                                 && Math.Abs(kandar.Position.Y - position.Y) < maxDistanceToShoot)
@@ -380,7 +380,7 @@ namespace Cast_Of_The_Seven_Godsends
                     spit.bulletHitAnimation = spitHitAnimation;
                     spit.bulletMissAnimation = spitMissAnimation;
                     spit.StartUp(position);
-                    if ((int)difficulty < 4) spit.speed = n.Next(10, 13);
+                    if (difficulty < Difficulty.Hard) spit.speed = n.Next(10, 13);
                     else spit.speed = n.Next(10, 16);
                     if (difficulty == Difficulty.Easy) spit.speed = 8f;
                     spit.scale = 1.21f;
