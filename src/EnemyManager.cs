@@ -548,7 +548,7 @@ namespace Cast_Of_The_Seven_Godsends
                    )
                 {
                     int power;
-                    if (Enemies[i].hitPoints <= 40) power = (int)Enemies[i].hitPoints; else power = (int)((float)Enemies[i].hitPoints / 3f) + 1;
+                    if (Enemies[i].hitPoints <= 40) power = (int)Enemies[i].hitPoints; else power = (int)(Enemies[i].hitPoints / 3f) + 1;
                     Enemies[i].hitPoints -= power;
                     Enemies[i].sHit.Clear();
                     Enemies[i].sHit.Append((power * 10).ToString());
@@ -644,7 +644,7 @@ namespace Cast_Of_The_Seven_Godsends
                             Enemies[i].hitPoints -= 1f;
 
                             Enemies[i].sHit.Clear();
-                            Enemies[i].sHit.Append("-"+((int)10).ToString());
+                            Enemies[i].sHit.Append("-"+10.ToString());
 
                             txtToDraw.AddBleedingText(Enemies[i].sHit, 1.5f, new Vector2(Enemies[i].CollisionBox.X, Enemies[i].CollisionBox.Y),
                                                         5f, Microsoft.Xna.Framework.Color.Red, true, 1);

@@ -633,7 +633,7 @@ namespace Cast_Of_The_Seven_Godsends
                     }
 
                     cine.Add(lightShieldAnimation, this.startBullet, this.sprite, this.facing, 1.01f, Color.White, 0);
-                    offShieldBullet[0].loadTraiettoria(new Vector2(2400, 0), this.facing, (int)0);
+                    offShieldBullet[0].loadTraiettoria(new Vector2(2400, 0), this.facing, 0);
                     
                     offShieldBullet[0].isActive = true;
                     offShieldBullet[0].sprite.PlayAnimation(weaponShieldAnimation);
@@ -696,7 +696,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                     dest.X = Math.Abs(dest.X)*2.5f;
                     dest.Y = dest.Y*2.5f;
-                    offBigChestBullet[0].loadTraiettoria(dest, offBigChestBullet[0].directionX, (int)0);
+                    offBigChestBullet[0].loadTraiettoria(dest, offBigChestBullet[0].directionX, 0);
 
                     offBigChestBullet[0].isActive = true;
                     offBigChestBullet[0].sprite.PlayAnimation(bigWeaponChestAnimation);
@@ -765,7 +765,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                     dest.X = Math.Abs(dest.X)*2.5f;
                     dest.Y = dest.Y*2.5f;
-                    offChestBullet[0].loadTraiettoria(dest, offChestBullet[0].directionX, (int)0);
+                    offChestBullet[0].loadTraiettoria(dest, offChestBullet[0].directionX, 0);
 
                     offChestBullet[0].isActive = true;
                     offChestBullet[0].sprite.PlayAnimation(weaponChestAnimation);

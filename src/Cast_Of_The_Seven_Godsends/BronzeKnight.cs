@@ -560,7 +560,7 @@ namespace Cast_Of_The_Seven_Godsends
             //blacHole
             if (this.isBlackHoled)
             {
-                float m = (float)(kandar.blackHolePos.Y - Position.Y) / (float)(kandar.blackHolePos.X - Position.X);
+                float m = (kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X);
                 float q = -Position.X * m + Position.Y;
                 int d = -1;
                 if (kandar.blackHolePos.X > Position.X)
@@ -879,7 +879,7 @@ namespace Cast_Of_The_Seven_Godsends
                 GroundTile test = pavimento;
                 if (test != null)
                 {
-                    float m = (float)((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
+                    float m = ((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
                     if (
                     direction == 1 && !test.notBlockJump && ((test.pointA.X >= RightFoot.X - 40) && (test.pointA.X <= RightFoot.X) &&
                         (((test.pointA.Y <= (LeftHead.Y)) &&
@@ -928,7 +928,7 @@ namespace Cast_Of_The_Seven_Godsends
             foreach (GroundTile pavimento in grToCheck)
             {
                 GroundTile test = pavimento;
-                float m = (float)((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
+                float m = ((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
                 if (((LeftFoot.Y >= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X))) &&
                     (LeftFoot.Y <= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X)) + 25)) ||
                     ((LeftFoot.Y <= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X))) &&
@@ -938,7 +938,7 @@ namespace Cast_Of_The_Seven_Godsends
                         ((LeftFoot.X >= test.pointA.X) && (LeftFoot.X <= test.pointB.X) && (RightFoot.X >= test.pointB.X)) ||
                         ((LeftFoot.X >= test.pointA.X) && (RightFoot.X <= test.pointB.X))))
                     {
-                        position.Y = (float)(test.pointA.Y + m * (LeftFoot.X - test.pointA.X) - Height);
+                        position.Y = test.pointA.Y + m * (LeftFoot.X - test.pointA.X) - Height;
                         if (test.pointA.Y == test.pointB.Y) position.Y = test.pointA.Y - Height;
                         isOnGround = true;
                         velocity.Y = 0;

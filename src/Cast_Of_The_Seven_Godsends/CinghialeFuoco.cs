@@ -314,7 +314,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (isBlackHoled)
             {
-                float m = (float)(Position.Y - kandar.blackHolePos.Y) / (Position.X - kandar.blackHolePos.X);
+                float m = (Position.Y - kandar.blackHolePos.Y) / (Position.X - kandar.blackHolePos.X);
                 float q = -Position.X * m + Position.Y;
 
                 // Se il blackhole è sulla destra del nemico, mi muovo verso destra

@@ -270,7 +270,7 @@ namespace Cast_Of_The_Seven_Godsends.Enemies
                                      (LeftFoot.X >= t.pointA.X && RightFoot.X <= t.pointB.X))
                     {
                         Velocity = new Vector2(velocity.X, 0);
-                        Position = new Vector2(Position.X, t.pointA.Y + (float)m * (LeftFoot.X - t.pointA.X) - Height);
+                        Position = new Vector2(Position.X, t.pointA.Y + m * (LeftFoot.X - t.pointA.X) - Height);
                         if(t.pointA.Y == t.pointB.Y)
                             position.Y = t.pointA.Y - Height;
                         isOnGround = true;

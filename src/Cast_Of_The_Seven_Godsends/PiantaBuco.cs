@@ -201,7 +201,7 @@ namespace Cast_Of_The_Seven_Godsends
                 cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1f, Color.White, 0f);
 
                 sHit.Clear();
-                sHit.Append("-" + ((int)(damage * 10)));
+                sHit.Append("-" + (damage * 10));
                 txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y),
                               5f, Color.Red, true, 1, true);
 

@@ -184,7 +184,7 @@ namespace Cast_Of_The_Seven_Godsends
                 cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1f, Color.White, 0f);
 
                 
-                { sHit.Clear(); sHit.Append("-" + (int)(damage * 10)); txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), 5f, Color.Red, true, 1, true); }
+                { sHit.Clear(); sHit.Append("-" + (damage * 10)); txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), 5f, Color.Red, true, 1, true); }
                 audio.PlaySound(hitSoundI);
             }
         }
@@ -474,8 +474,8 @@ namespace Cast_Of_The_Seven_Godsends
 
                 if (isBurning)
                 {
-                    burnColor.G = (byte)((int)(burnColor.G) + 18);
-                    burnColor.R = (byte)((int)(burnColor.R) + 1);
+                    burnColor.G = (byte)(burnColor.G + 18);
+                    burnColor.R = (byte)(burnColor.R + 1);
 
                     deathColor = burnColor;
 

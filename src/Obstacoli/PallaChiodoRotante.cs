@@ -58,10 +58,10 @@ namespace Cast_Of_The_Seven_Godsends
                 p.X = initPos.X;
                 p.Y = initPos.Y;
                 v = RotateAboutOrigin(v, p, rotation);
-                collisionBox.X = (int)v.X - (int)(20);
-                collisionBox.Y = (int)v.Y - (int)(15);
-                collisionBox.Width = (int)(40);
-                collisionBox.Height = (int)(30);
+                collisionBox.X = (int)v.X - 20;
+                collisionBox.Y = (int)v.Y - 15;
+                collisionBox.Width = 40;
+                collisionBox.Height = 30;
                
                 return collisionBox;
             }

@@ -1034,7 +1034,7 @@ namespace Cast_Of_The_Seven_Godsends
                 || (u.pointB.X <= RightFoot.X && u.pointB.X >= LeftFoot.X));
             foreach (GroundTile t in groundToProcess)
             {
-                float m = (float)(t.pointB.Y - t.pointA.Y) / (float)(t.pointB.X - t.pointA.X);
+                float m = (t.pointB.Y - t.pointA.Y) / (t.pointB.X - t.pointA.X);
                 // the standard boring patterns n all
 
                 if (direction == 1 && !t.isRotating && RightFoot.X >= t.pointA.X && RightFoot.X < t.pointA.X + 20 &&

@@ -564,8 +564,8 @@ namespace Cast_Of_The_Seven_Godsends
                    groundLocal[i].pointB.X <= RightFoot.X && groundLocal[i].pointB.X >= LeftFoot.X)
                 {
 
-                    float m = (float)(groundLocal[i].pointB.Y - groundLocal[i].pointA.Y) /
-                              (float)(groundLocal[i].pointB.X - groundLocal[i].pointA.X);
+                    float m = (groundLocal[i].pointB.Y - groundLocal[i].pointA.Y) /
+                              (groundLocal[i].pointB.X - groundLocal[i].pointA.X);
                     
                     if ((LeftFoot.Y >= (float)Math.Round(groundLocal[i].pointA.Y + m * (LeftFoot.X - groundLocal[i].pointA.X))) &&
                         (LeftFoot.Y <= (float)Math.Round(groundLocal[i].pointA.Y + m * (LeftFoot.X - groundLocal[i].pointA.X)) + 25)

@@ -575,7 +575,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (isBlackHoled)
             {
-                float mXX = (float)(kandar.blackHolePos.Y - Position.Y) / (float)(kandar.blackHolePos.X - Position.X);
+                float mXX = (kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X);
                 float q = -Position.X * mXX + Position.Y;
                 int direK = -1;
                 if (kandar.blackHolePos.X > Position.X) direK = 1;
@@ -780,7 +780,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 g = o;
                 // DISEGNO DEL VETTORE A PER TERRA
-                m = (float)(g.pointB.Y - g.pointA.Y) / (float)(g.pointB.X - g.pointA.X);
+                m = (g.pointB.Y - g.pointA.Y) / (g.pointB.X - g.pointA.X);
 
                 if ((LeftFoot.Y >= (int)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y <= (int)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) + 25)
                     || (LeftFoot.Y <= (int)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y >= (int)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) - 25))
@@ -791,7 +791,7 @@ namespace Cast_Of_The_Seven_Godsends
                         || (LeftFoot.X >= g.pointA.X && LeftFoot.X <= g.pointB.X && RightFoot.X >= g.pointB.X)
                         || (LeftFoot.X >= g.pointA.X && RightFoot.X <= g.pointB.X))
                     {
-                        position.Y = (float)(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) - Height;
+                        position.Y = g.pointA.Y + m * (LeftFoot.X - g.pointA.X) - Height;
                         if (g.pointA.Y == g.pointB.Y) position.Y = g.pointA.Y - Height;
                         isOnGround = true;
                         velocity.Y = 0;

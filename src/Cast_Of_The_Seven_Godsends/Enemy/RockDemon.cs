@@ -189,7 +189,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             List<Vector2> lv = new List<Vector2>();
             TextReader reader;
-            reader = (TextReader)(new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("Cast_Of_The_Seven_Godsends.traiettorie." + fileTraiet)));
+            reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("Cast_Of_The_Seven_Godsends.traiettorie." + fileTraiet));
 
             string linea;
             while ((linea = reader.ReadLine()) != null)
@@ -553,7 +553,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (isBlackHoled)
                 {
                     isGettinHit = false;
-                    float GradAngle = (float)((kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X));
+                    float GradAngle = ((kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X));
                     float k = (-(position.X * GradAngle) + position.Y);
                     int dirtemp = -1;
                     if (kandar.blackHolePos.X > position.X) dirtemp = 1;
@@ -742,7 +742,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if ((LeftFoot.Y >= (float)Math.Round((double)(gr.pointA.Y + angleCoef * (LeftFoot.X - gr.pointA.X))) && LeftFoot.Y <= (float)Math.Round((double)(gr.pointA.Y + angleCoef * (LeftFoot.X - gr.pointA.X))) + 35)
                     || (LeftFoot.Y <= (float)Math.Round((double)(gr.pointA.Y + angleCoef * (LeftFoot.X - gr.pointA.X))) && LeftFoot.Y >= ((float)Math.Round((double)(gr.pointA.Y + angleCoef * (LeftFoot.X - gr.pointA.X)))) - 35))
                 {
-                    if (((LeftFoot.X < gr.pointA.X && (float)Math.Abs(angleCoef) <= .5f && RightFoot.X > gr.pointA.X && RightFoot.X <= gr.pointB.X))
+                    if (((LeftFoot.X < gr.pointA.X && Math.Abs(angleCoef) <= .5f && RightFoot.X > gr.pointA.X && RightFoot.X <= gr.pointB.X))
                         || ((LeftFoot.X >= gr.pointA.X && LeftFoot.X <= gr.pointB.X && RightFoot.X >= gr.pointB.X))
                         || ((LeftFoot.X >= gr.pointA.X && RightFoot.X <= gr.pointB.X)))
                     {

@@ -481,7 +481,7 @@ namespace Cast_Of_The_Seven_Godsends
                                     gr.isRotating = true;
                                     gr.Position = item.Position;
                                     rot = (Vector2)item.CustomProperties["rotationAngle"].value;
-                                    gr.rotationAngle = (float)rot.X;
+                                    gr.rotationAngle = rot.X;
                                     gr.rotationOrigin = (Vector2)item.CustomProperties["rotationOrigin"].value;
                                 }
                                 
@@ -496,7 +496,7 @@ namespace Cast_Of_The_Seven_Godsends
                                     gr.isRotatingFixed = true;
                                     gr.Position = item.Position;
                                     rot = (Vector2)item.CustomProperties["rotationAngle"].value;
-                                    gr.rotationAngle = (float)rot.X;
+                                    gr.rotationAngle = rot.X;
                                     gr.rotationOrigin = (Vector2)item.CustomProperties["rotationOrigin"].value;
                                     gr.pointRotation = (Vector2)item.CustomProperties["rotationPoint"].value;
                                 }

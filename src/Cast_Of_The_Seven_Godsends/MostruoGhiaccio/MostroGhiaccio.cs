@@ -98,9 +98,9 @@ namespace Cast_Of_The_Seven_Godsends
             get
             {
                 if (stabd == 0) return new Rectangle((int)position.X + 40, (int)position.Y + 40, 70, 105);
-                if (stabd == 1) return new Rectangle((int)position.X + 10, (int)position.Y - 100, 130, (int)50);
-                if (stabd == 2) return new Rectangle((int)position.X - 150, (int)position.Y + 45, 130, (int)70);
-                return new Rectangle((int)position.X - 120, (int)position.Y - 120, (int)90, (int)105);
+                if (stabd == 1) return new Rectangle((int)position.X + 10, (int)position.Y - 100, 130, 50);
+                if (stabd == 2) return new Rectangle((int)position.X - 150, (int)position.Y + 45, 130, 70);
+                return new Rectangle((int)position.X - 120, (int)position.Y - 120, 90, 105);
             }
         }
 

@@ -613,7 +613,7 @@ namespace Cast_Of_The_Seven_Godsends
                 spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
 
 
-                spriteBatch.Draw((Texture2D)bloomTarget, new Rectangle(0, 0, this.ScreenManager.GraphicsDevice.Viewport.Width, this.ScreenManager.GraphicsDevice.Viewport.Height), Color.White);
+                spriteBatch.Draw(bloomTarget, new Rectangle(0, 0, this.ScreenManager.GraphicsDevice.Viewport.Width, this.ScreenManager.GraphicsDevice.Viewport.Height), Color.White);
                 spriteBatch.End();
 
                 spriteBatch.Begin();

@@ -554,7 +554,7 @@ namespace Cast_Of_The_Seven_Godsends
         public float MoveAcceleration = 16000.0f;
         private float JumpAcceleration = 650;
         private float MaxJumpTime = 0.65f;
-        private float JumpLaunchVelocity = (float)-4500.0f;
+        private float JumpLaunchVelocity = -4500.0f;
         public float backOffSpeed = 1f;
         public float BackOffTime = 0.24f;
         private const float GroundDragFactor = 0.48f;

@@ -558,7 +558,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isBlackHoled)
             {
                 isGettinHit = false;
-                float m = (float)(kandar.blackHolePos.Y - position.Y) / (float)(kandar.blackHolePos.X - position.X);
+                float m = (kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X);
                 float n = (-position.X) * m + position.Y;
                 int versor = -1;
                 if (kandar.blackHolePos.X > position.X) versor = +1;
@@ -688,7 +688,7 @@ namespace Cast_Of_The_Seven_Godsends
                         this.Velocity = new Vector2(this.velocity.X, 0);
                         this.Position = new Vector2(this.Position.X, g.pointA.Y + m * (this.LeftFoot.X - g.pointA.X) - this.Height);
                         if (g.pointA.Y == g.pointB.Y)
-                            this.position.Y = (float)g.pointA.Y - this.Height;
+                            this.position.Y = g.pointA.Y - this.Height;
                         this.isOnGround = true;
                         return;
                     }

@@ -632,7 +632,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isBlackHoled)
             {
                 isGettinHit = false;
-                float angular = (float)(kandar.blackHolePos.Y - position.Y) / ((kandar.blackHolePos.X - position.X));
+                float angular = (kandar.blackHolePos.Y - position.Y) / ((kandar.blackHolePos.X - position.X));
                 float intercept = (-position.X * angular) + position.Y;
                 int dir = -1;
                 if (kandar.blackHolePos.X > position.X)
@@ -846,7 +846,7 @@ namespace Cast_Of_The_Seven_Godsends
             float angular;
             foreach (GroundTile u in X)
             {
-                angular = (float)((u.pointB.Y - u.pointA.Y) / ((u.pointB.X - u.pointA.X)));
+                angular = ((u.pointB.Y - u.pointA.Y) / ((u.pointB.X - u.pointA.X)));
                 if ((LeftFoot.Y >= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) && LeftFoot.Y <= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) + 50) ||
                     (LeftFoot.Y <= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) && LeftFoot.Y >= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) - 25))
                 {

@@ -590,7 +590,7 @@ namespace Cast_Of_The_Seven_Godsends
                 int rif = -1;
                 if (kandar.blackHolePos.X > this.position.X)
                     rif = 1;
-                position.X += (int)10 * rif;
+                position.X += 10 * rif;
                 position.Y = m * position.X + c;
                 if ((kandar.blackHolePos.X - position.X) * rif <= 0) position = kandar.blackHolePos;
 
@@ -787,7 +787,7 @@ namespace Cast_Of_The_Seven_Godsends
             foreach (GroundTile gr in grToCheck)
             {
                 if (gr.isKillingPlayer == true) continue;
-                sloap = (float)((gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X));
+                sloap = ((gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X));
                 if ((lFoot.Y >= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) && lFoot.Y <= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) + 35) ||
                     (lFoot.Y <= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) && lFoot.Y >= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) - 35))
                 {

@@ -52,7 +52,7 @@ namespace Cast_Of_The_Seven_Godsends
         private float maxTimeBeforeShot = 1.5f;
         private float maxTimeBeforeDash = 3.0f;
         private float maxTimeToTeleport = 1.0f;
-        private int dim = (int)245;
+        private int dim = 245;
         private Vector2 dest = Vector2.Zero;
         private Vector2 posStartWait = Vector2.Zero;
         private Vector2 posFire = Vector2.Zero;
@@ -64,7 +64,7 @@ namespace Cast_Of_The_Seven_Godsends
         private float maxTimeToDie = 5.0f;
         private float maxTimeToPutHitDieAnim = 0.5f;
         private Color rockColor = Color.Orange;
-        public new int Height { get { return (int)(dim); } }
+        public new int Height { get { return dim; } }
 
         public AnimationPlayer sprite;
         public AnimationPlayer spriteShot;
@@ -358,7 +358,7 @@ namespace Cast_Of_The_Seven_Godsends
 
         public void Fly()
         {
-            if (this.walkCountCatmull < (int)this.splinePoints.Length - 1) { this.walkCountCatmull++; position = this.splinePoints[this.walkCountCatmull]; }
+            if (this.walkCountCatmull < this.splinePoints.Length - 1) { this.walkCountCatmull++; position = this.splinePoints[this.walkCountCatmull]; }
             else { this.walkCountCatmull = 0; this.position = this.splinePoints[0]; }
         }
        

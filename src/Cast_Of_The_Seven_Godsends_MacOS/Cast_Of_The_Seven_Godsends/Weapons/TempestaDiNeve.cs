@@ -54,10 +54,10 @@ namespace Cast_Of_The_Seven_Godsends
             isBouncing = false;
             firstHitFrame = 0;
 
-            marginLeft = (float)-32.0f;
-            marginRight = (float)64.0f;
-            marginTop = (float)-32.0f;
-            marginBottom = (float)64.0f;
+            marginLeft = -32.0f;
+            marginRight = 64.0f;
+            marginTop = -32.0f;
+            marginBottom = 64.0f;
 
             base.StartUp(kandarPos);
             mustFreeze = true;

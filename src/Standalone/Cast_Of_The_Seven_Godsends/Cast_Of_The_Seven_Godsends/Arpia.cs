@@ -379,7 +379,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (kandar.blackHolePos.X > this.Position.X)
                     dg = 1;
                 this.position.X += 10 * dg;
-                this.position.Y = a * (float)(this.Position.X) + b;
+                this.position.Y = a * this.Position.X + b;
                 if ((kandar.blackHolePos.X - this.position.X) * dg <= 0) this.position = kandar.blackHolePos;
                 if ((Math.Abs((kandar.blackHolePos.Y - this.Position.Y)) < 80) && (Math.Abs((kandar.blackHolePos.X - this.Position.X)) < 50))
                     this.isActive = false;

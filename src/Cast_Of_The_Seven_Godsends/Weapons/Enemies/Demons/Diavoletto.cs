@@ -187,7 +187,7 @@ namespace Cast_Of_The_Seven_Godsends
                         blinkFreezeTimer = MaxBlinkFreezeTime;
                         strEffect.Clear();
                         strEffect.Append("FROZEN!");
-                        txtToDraw.Add(strEffect, 1f, new Vector2((float)(CollisionBox.X + CollisionBox.Width / 2), (float)w.Position.Y - 40), 20f, Color.Blue, true, w.facing, true);
+                        txtToDraw.Add(strEffect, 1f, new Vector2((float)(CollisionBox.X + CollisionBox.Width / 2), w.Position.Y - 40), 20f, Color.Blue, true, w.facing, true);
                     }
                 }
             }
@@ -197,7 +197,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (this.isBlackHoled)
             {
-                float angAlfa = (float)((kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X));
+                float angAlfa = ((kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X));
                 float bBeta = -(this.Position.X) * angAlfa + this.Position.Y;
                 int xOption = (-1);
                 if (kandar.blackHolePos.X > this.Position.X)
