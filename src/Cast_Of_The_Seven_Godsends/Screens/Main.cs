@@ -183,7 +183,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (enemies.mago.isBossBeaten && !charDialog.charDialogPlayed[0])
             {
                 charDialog.charDialogPlayed[0] = true;
-                charDialog.LoadSpecificDialog(11, player.armourWear, 0.5f, 5f);
+                charDialog.LoadSpecificDialog((int)DialogSceneNumber.DIO_DOPO_MAGO_LIVELLO_1, player.armourWear, 0.5f, 5f);
             }
             if (charDialog.isOnAir)
             {

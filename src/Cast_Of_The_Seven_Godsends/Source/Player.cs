@@ -3468,9 +3468,8 @@ namespace Cast_Of_The_Seven_Godsends
                 w = w3;
 
                 Arma.Clear();
-                int temp = 36;
                 weaponManager.Add(true, w.position, cameraPosition, 1, w.directionX,
-                                    temp, armourWear, isDucking, hasGiroScopio, verticalShotDirection, 0,
+                                    (int)Armi.FUOCO_SPADA_ESPLOSO, armourWear, isDucking, hasGiroScopio, verticalShotDirection, 0,
                                     out Arma);
 
                 for (int i = 0; i < Arma.Count; i++) AddWeapon(Arma[i], i > 0 ? false : true, audio);

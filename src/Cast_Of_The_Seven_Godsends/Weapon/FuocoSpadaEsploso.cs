@@ -22,8 +22,8 @@ namespace Cast_Of_The_Seven_Godsends
         public override void StartUp(Vector2 kandarPos, int armourWear, int facing, Boolean isDucking, int verticalShotDirection, int VerticalShotDir, Boolean hasGiroscopio,
                                 ref List<Vector2> traiettoriaLoadedH, ref List<Vector2> traiettoriaLoadedD){
         
-            name = 36;
-            nameSound = 3;
+            name = (int)Armi.FUOCO_SPADA_ESPLOSO;
+            nameSound = (int)WeaponAudioData.Fuoco;
 
             armourKind = armourWear;
             isAttachedToKandar = false;

@@ -21,8 +21,8 @@ namespace Cast_Of_The_Seven_Godsends
         {
             isActive = true;
             this.facing = facing;
-            name = 35;
-            nameSound = 3;
+            name = (int)Armi.MAGIA_FIRE_BARRIERA;
+            nameSound = (int)WeaponAudioData.Fuoco;
             armourKind = armourWear;
             isAttachedToKandar = false;
             isMagicWeapon = true;

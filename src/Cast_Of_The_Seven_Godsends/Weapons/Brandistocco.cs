@@ -13,7 +13,7 @@ namespace Cast_Of_The_Seven_Godsends
         public Brandistocco(ContentManager cm)
         {
             LoadContent(cm);
-            name = 1;
+            name = (int)Armi.BRANDISTOCCO;
             isActive = false;
         }
 
@@ -33,8 +33,8 @@ namespace Cast_Of_The_Seven_Godsends
         {
             isActive = true;
             this.facing = facing;
-            name = 1;
-            nameSound = 1;
+            name = (int)Armi.BRANDISTOCCO;
+            nameSound = (int)WeaponAudioData.Brandistocco;
             armourKind = armourWear;
             isAttachedToKandar = false;
             isMagicWeapon = false;
@@ -78,7 +78,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (armourWear == (int)KandarArmor.Demon_Of_Flame)
             {
-                nameSound = 3;
+                nameSound = (int)WeaponAudioData.Fuoco;
                 bulletAnimation = fuocoAnimation;
                 bulletHitAnimation = fuocoHitAnimation;
                 bulletMissAnimation = fuocoMissAnimation;
@@ -88,7 +88,7 @@ namespace Cast_Of_The_Seven_Godsends
             }
             else if (armourWear == (int)KandarArmor.Spirit_Of_Time_Space)
             {
-                nameSound = 4;
+                nameSound = (int)WeaponAudioData.Piaghe;
                 bulletAnimation = piagheAnimation;
                 bulletHitAnimation = piagheHitAnimation;
                 bulletMissAnimation = piagheMissAnimation;

@@ -23,8 +23,8 @@ namespace Cast_Of_The_Seven_Godsends
 
         public override void StartUp(Vector2 posStart)
         {
-            name = 30;
-            nameSound = 3;
+            name = (int)Armi.MAGIA_FIRE_DRAGO;
+            nameSound = (int)WeaponAudioData.Fuoco;
             armourKind = 3;
             isAttachedToKandar = false;
             isMagicWeapon = true;

@@ -13,7 +13,7 @@ namespace Cast_Of_The_Seven_Godsends
             bulletAnimation = new Animation(cm.Load<Texture2D>("Graphics/Weapons/Falcetta"), 0.05f, true);
             bulletHitAnimation = Art.CommonBulletHitAnimation;
             bulletMissAnimation = Art.CommonBulletMissAnimation;
-            name = 99;
+            name = (int)Armi.FALCETTA;
             isActive = false;
         }
 
@@ -22,7 +22,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             isActive = true;
             this.facing = facing;
-            name = 99;
+            name = (int)Armi.FALCETTA;
             nameSound = 1;
             armourKind = armourWear;
             isAttachedToKandar = false;

@@ -13,7 +13,7 @@ namespace Cast_Of_The_Seven_Godsends
             bulletAnimation = new Animation(cm.Load<Texture2D>("Graphics/Weapons/PallaDraghetto"), 0.05f, true);
             bulletHitAnimation = new Animation(cm.Load<Texture2D>("Graphics/Weapons/Fuoco_Hit"), 0.05f, false);
             bulletMissAnimation = Art.CommonBulletMissAnimation;
-            name = 100;
+            name = (int)Armi.PALLA_DRAGHETTO;
             isActive = false;
         }
 
@@ -22,8 +22,8 @@ namespace Cast_Of_The_Seven_Godsends
         {
             isActive = true;
             this.facing = facing;
-            name = 100;
-            nameSound = 3;
+            name = (int)Armi.PALLA_DRAGHETTO;
+            nameSound = (int)WeaponAudioData.Fuoco;
             armourKind = armourWear;
             isAttachedToKandar = false;
             isMagicWeapon = false;

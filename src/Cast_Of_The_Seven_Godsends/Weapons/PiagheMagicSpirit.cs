@@ -21,8 +21,8 @@ namespace Cast_Of_The_Seven_Godsends
         {
             isActive = true;
             this.facing = facing;
-            name = 24;
-            nameSound = 4;
+            name = (int)Armi.MAGIA_PIAGHE_SPETTRO;
+            nameSound = (int)WeaponAudioData.Piaghe;
             armourKind = armourWear;
             isAttachedToKandar = false;
             isMagicWeapon = true;

@@ -19,8 +19,8 @@ namespace Cast_Of_The_Seven_Godsends
 
         public override void StartUp(Vector2 posStart)
         {
-            name = 21;
-            nameSound = 4;
+            name = (int)Armi.MAGIA_PIAGHE_INSETTI;
+            nameSound = (int)WeaponAudioData.Piaghe;
             armourKind = 2;
             isAttachedToKandar = false;
             isMagicWeapon = true;

@@ -25,7 +25,7 @@ namespace Cast_Of_The_Seven_Godsends
         public Spada(ContentManager cm) {
             LoadContent(cm);
 
-            name = 3;
+            name = (int)Armi.SPADA;
             isAttachedToKandar = false;
             isMagicWeapon = false;
             isBackDrawToKandar = true;
@@ -103,7 +103,7 @@ namespace Cast_Of_The_Seven_Godsends
             isActive = true;
             this.facing = facing;
             acceleration = 0.2f;
-            name = 3;
+            name = (int)Armi.SPADA;
 
             // indossatura base
             nameSound = 1;
@@ -169,7 +169,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (armourWear == 3)
             {
-                nameSound = 3;
+                nameSound = (int)WeaponAudioData.Fuoco;
 
                 bulletAnimation = fuocoAnimation;
                 bulletHitAnimation = fuocoHitAnimation;

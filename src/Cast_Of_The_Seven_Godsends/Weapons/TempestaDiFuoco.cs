@@ -29,7 +29,7 @@ namespace Cast_Of_The_Seven_Godsends
             ref List<Vector2> traiettoriaLoadedH,
             ref List<Vector2> traiettoriaLoadedD)
         {
-            name = 31;
+            name = (int)Armi.MAGIA_FIRE_TEMPESTA;
 
             isAttachedToKandar = false;
             isMagicWeapon = true;

@@ -24,7 +24,7 @@ namespace Cast_Of_The_Seven_Godsends
 
         public override void StartUp(Vector2 posStart)
         {
-            name = 23;
+            name = (int)Armi.MAGIA_PIAGHE_TENTACOLI;
             
             isAttachedToKandar = false;
             isMagicWeapon = true;

@@ -207,9 +207,9 @@ namespace Cast_Of_The_Seven_Godsends
 
             if (marble == 1) armaTexture = sfera1Texture;
             else if (marble == 2) armaTexture = sfera2Texture;
-            else if (Arma == 1) armaTexture = brandistoccoTexture;
-            else if (Arma == 2) armaTexture = lamarotanteTexture;
-            else if (Arma == 3) armaTexture = spadaTexture;
+            else if (Arma == (int)Armi.BRANDISTOCCO) armaTexture = brandistoccoTexture;
+            else if (Arma == (int)Armi.LAMAROTANTE) armaTexture = lamarotanteTexture;
+            else if (Arma == (int)Armi.SPADA) armaTexture = spadaTexture;
 
             barAnimation = normalBarAnimation;
             if (super) barAnimation = superBarAnimation;

@@ -28,7 +28,7 @@ namespace Cast_Of_The_Seven_Godsends
         public override void StartUp(Vector2 posStart)
         {
             isAttachedToKandar = false;
-            name = 32;
+            name = (int)Armi.MAGIA_FIRE_COLONNA;
             isAttachedToKandar = false;
             isMagicWeapon = true;
             isActive = true;

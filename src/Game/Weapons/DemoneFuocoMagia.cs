@@ -25,7 +25,7 @@ namespace Cast_Of_The_Seven_Godsends
         //STARTUP
         public override void StartUp(Vector2 kandarPos, int armourWear,int facing, bool isDucking, int verticalShotDirection, int VerticalShotDir, bool hasGiroscopio, ref List<Vector2> traiettoriaLoadedH, ref List<Vector2> traiettoriaLoadedD)
         {
-            name = 33;
+            name = (int)Armi.MAGIA_FIRE_DEMONE;
             isAttachedToKandar = false;
             isMagicWeapon = true;
             isDrawOverAlpha = false;

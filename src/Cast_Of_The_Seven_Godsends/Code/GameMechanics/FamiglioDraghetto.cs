@@ -99,7 +99,7 @@ namespace Cast_Of_The_Seven_Godsends
             Arma.Clear();
             posShot.X = this.Position.X;
             posShot.Y = this.Position.Y - 20;
-            weaponManager.Add(true, posShot, Vector2.Zero, 1f, facing, 100, 3, false, false, 0, VerticalShotDir, out Arma);
+            weaponManager.Add(true, posShot, Vector2.Zero, 1f, facing, (int)Armi.PALLA_DRAGHETTO, 3, false, false, 0, VerticalShotDir, out Arma);
             sprite.PlayAnimation(ShotAnimation);               
             for (int i = 0; i < Arma.Count; i++)
                 AddWeapon(Arma[i]);

@@ -83,7 +83,7 @@ namespace Cast_Of_The_Seven_Godsends
                     return;
             }
             Arma.Clear();
-            this.weaponManager.Add(true, this.Position, Vector2.Zero, 1f, facing, 99, 2, false, false, 0, VerticalShotDir, out Arma);
+            this.weaponManager.Add(true, this.Position, Vector2.Zero, 1f, facing, (int)Armi.FALCETTA, 2, false, false, 0, VerticalShotDir, out Arma);
             this.sprite.PlayAnimation(this.ShotAnimation);               
             for (int i = 0; i < Arma.Count; i++)
                 this.AddWeapon(Arma[i]);

@@ -25,7 +25,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             LoadContent(cm);
 
-            this.name = 22;
+            this.name = (int)Armi.MAGIA_PIAGHE_OMBRA;
 
             offsetStartPosStandLeftX = 65;
             offsetStartPosStandLeftY = 40;
@@ -82,7 +82,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             this.isActive = true;
             this.facing = facing;
-            this.name = 22;
+            this.name = (int)Armi.MAGIA_PIAGHE_OMBRA;
 
             this.isAttachedToKandar = false;
             this.isMagicWeapon = false;
