@@ -86,7 +86,7 @@ namespace Cast_Of_The_Seven_Godsends
             canPush = false;
             switch (scene)
             {
-                case 11:
+                case (int)DialogSceneNumber.DIO_DOPO_MAGO_LIVELLO_1:
                     GetGodThumb(armorWear);
                     lineToLoad.imgToShow = plantGodThumb;
                     lineToLoad.lineToShow = "You're a valiant fighter, \nKandar.";
@@ -113,7 +113,7 @@ namespace Cast_Of_The_Seven_Godsends
                      listDialogs.Add(lineToLoad);
 
                     break;
-                case 13:
+                case (int)DialogSceneNumber.DIO_DOPO_GOLEM_GHIACCIO:
                     GetGodThumb(armorWear);
                      lineToLoad.imgToShow = godThumb;
                      lineToLoad.lineToShow = "Excellent, Kandar. \nAlong on your way, you'll \nneed to reach the dragon's \ntemple over the clouds.";
@@ -127,7 +127,7 @@ namespace Cast_Of_The_Seven_Godsends
                      lineToLoad.lineToShow = "I'm ready.";
                      listDialogs.Add(lineToLoad);
                     break;
-                case 16:
+                case (int)DialogSceneNumber.BLACK_ARMOR:
                     GetGodThumb(armorWear);
                      lineToLoad.imgToShow = blackGodThumb;
                      lineToLoad.lineToShow = "I knew you had make it \nto find me, Kandar. \nThis is the armor that i \nforged for you.";
@@ -140,7 +140,7 @@ namespace Cast_Of_The_Seven_Godsends
                      lineToLoad.lineToShow = "This is more than a simple \narmor. It's a portal. \nYou will soon understand \nhis real power.";
                      listDialogs.Add(lineToLoad);
                     break;
-                case 0:
+                case (int)DialogSceneNumber.BOSS_CINGHIALE:
                     lineToLoad.imgToShow = kandarThumb;
                     lineToLoad.lineToShow = "So the hills are burning \nbecause of you!";
                     listDialogs.Add(lineToLoad);
@@ -157,29 +157,29 @@ namespace Cast_Of_The_Seven_Godsends
                     lineToLoad.lineToShow = "It's time to pay for what \nyou did, pighead.";
                     listDialogs.Add(lineToLoad);
                     break;
-                case 1:
+                case (int)DialogSceneNumber.BOSS_ANTIRAD_1:
                     break;
-                case 2:
+                case (int)DialogSceneNumber.BOSS_ANTIRAD_1_END:
                     break;
-                case 3:
+                case (int)DialogSceneNumber.BOSS_GHIACCIO:
                     break;
-                case 4:
+                case (int)DialogSceneNumber.BOSS_ANTIRAD_2:
                     break;
-                case 5:
+                case (int)DialogSceneNumber.BOSS_ANTIRAD_2_END:
                     break;
-                case 6:
+                case (int)DialogSceneNumber.BOSS_DRAGO:
                     break;
-                case 15:
+                case (int)DialogSceneNumber.DRAGO:
                     break;
-                case 7:
+                case (int)DialogSceneNumber.BOSS_ANTIRAD_3_END:
                     break;
-                case 8:
+                case (int)DialogSceneNumber.BOSS_SACERDOTE_BEFORE:
                     break;
-                case 9:
+                case (int)DialogSceneNumber.BOSS_SACERDOTE_END:
                     break;
-                case 14:
+                case (int)DialogSceneNumber.LORD_DAEMON:
                     break;
-                case 10:
+                case (int)DialogSceneNumber.BOSS_EMPEROR:
                     break;
             }
         }
@@ -188,10 +188,10 @@ namespace Cast_Of_The_Seven_Godsends
         {
             switch (armor)
             {
-                case 3:
+                case (int)Armature.FUOCO:
                     godThumb = fireGodThumb;
                     break;
-                case 2:
+                case (int)Armature.PIAGHE:
                     godThumb = plagueGodThumb;
                     break;
                 default:
