@@ -30,8 +30,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (isInitialized == false)
                 throw new InvalidOperationException("You must Initialize before you can call GetState");
-            AccelerometerState ACcState = new AccelerometerState(Microsoft.Xna.Framework.Vector3.Zero, isActive);
-            return ACcState;
+            return new AccelerometerState(Microsoft.Xna.Framework.Vector3.Zero, isActive);
         }
     }
 }

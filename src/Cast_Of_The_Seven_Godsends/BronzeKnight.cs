@@ -359,9 +359,9 @@ namespace Cast_Of_The_Seven_Godsends
                 }
                 if (Arma.isActive)
                 {
-                    foreach (GroundTile man in groundsWalls)
+                    foreach (GroundTile wall in groundsWalls)
                     {
-                        if (Arma.HitBox.Intersects(man.hitWallBox))
+                        if (Arma.HitBox.Intersects(wall.hitWallBox))
                             Arma.isActive = false;
                     }
                 }
@@ -953,12 +953,12 @@ namespace Cast_Of_The_Seven_Godsends
         }
         public override void DrawAdditiveWeapon(SpriteBatch sb, GameTime gameTime, Vector2 cameraPosition, bool isGameAnimatingSprites)
         {
-            foreach (Weapon interAmico in weapons)
+            foreach (Weapon weapon in weapons)
             {
                 
-                if (interAmico.idleBeforeStart == 0 && interAmico.mustDrawAdditive)
+                if (weapon.idleBeforeStart == 0 && weapon.mustDrawAdditive)
                 {
-                    interAmico.Draw(sb, gameTime, isGameAnimatingSprites);
+                    weapon.Draw(sb, gameTime, isGameAnimatingSprites);
                 }
             }
         }

@@ -704,13 +704,13 @@ namespace Cast_Of_The_Seven_Godsends
 
             Color c = new Color(0, 0, 0, 88);
             Rectangle r = new Rectangle(sprite.FrameIndex * sprite.Animation.Texture.Height, 0, sprite.Animation.Texture.Height, sprite.Animation.Texture.Height);
-            bool would = true;
+            bool mustDraw = true;
 
             if (isEnemyActive)
             {
-                if (isDying) { sprite.Animation.mustAnimate = false; c = deathColor; if ((n.Next(4) == 1)) would = false; }
+                if (isDying) { sprite.Animation.mustAnimate = false; c = deathColor; if ((n.Next(4) == 1)) mustDraw = false; }
 
-                if (would)
+                if (mustDraw)
                 {
                     shadowPos.X = position.X + 50 - 10 * direction;
                     shadowPos.Y = LeftFoot.Y - 20;

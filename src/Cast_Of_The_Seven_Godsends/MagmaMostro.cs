@@ -663,7 +663,7 @@ namespace Cast_Of_The_Seven_Godsends
         }
         public override void Draw(SpriteBatch sb,GameTime gameTime, Vector2 cameraPosition, bool isGameAnimatingSprites){
             Color c;
-            bool iD;
+            bool mustDraw;
             if ((isKandarClose && isEnemyActive))
             {
                 if (facing < 0) flip = SpriteEffects.FlipHorizontally; else if (facing > 0) flip = SpriteEffects.None;
@@ -698,14 +698,14 @@ namespace Cast_Of_The_Seven_Godsends
                 }
                 c = Color.SandyBrown;
                 if (isBlob) c = Color.White;
-                iD = true;
+                mustDraw = true;
                 if (isGettinHit)
                     c = deathColor;
                 if (isDying)
                 {
                     sprite.Animation.mustAnimate = false;
                     c = deathColor;
-                    if (n.Next(4) == 1) iD = false;
+                    if (n.Next(4) == 1) mustDraw = false;
                 }
                 if (isPoisoned)
                 {
@@ -721,7 +721,7 @@ namespace Cast_Of_The_Seven_Godsends
                     deathColor = burnColor;
                     c = deathColor;
                 }
-                if (iD)
+                if (mustDraw)
                 {
                     if (isTransforming && isBlob) sprite.DrawInverseAnimation(gameTime, sb, position, 0, 1, flip, c, isGameAnimatingSprites);
                     else sprite.Draw(gameTime, sb, position, 0, flip, c, isGameAnimatingSprites);

@@ -477,7 +477,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
 
             KeyboardState ks = Keyboard.GetState();
-            GamePadState gis = GamePad.GetState(PlayerIndex.One);
+            GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
             cutScNumber = cutSceneNumber;
 
             bool b = false;
@@ -489,7 +489,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             }
 
-            if (cutSceneNumber == 0 && !isEnteringScreen && !isExtingScreen && (gis.IsButtonDown(Buttons.A) || ks.IsKeyDown(shotKey) || ks.IsKeyDown(Keys.Enter) || b))
+            if (cutSceneNumber == 0 && !isEnteringScreen && !isExtingScreen && (gamePadState.IsButtonDown(Buttons.A) || ks.IsKeyDown(shotKey) || ks.IsKeyDown(Keys.Enter) || b))
             {
                 isExtingScreen = true;
             }

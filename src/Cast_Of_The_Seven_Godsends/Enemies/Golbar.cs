@@ -1095,15 +1095,15 @@ namespace Cast_Of_The_Seven_Godsends
             if (kandarPos.X >= CollisionBox.X - 50 && kandarPos.X <= CollisionBox.X + 100)
                 return;
 
-            int VV = 5;
-            if (isPoisoned) VV = VV/2;
+            int walkStep = 5;
+            if (isPoisoned) walkStep = walkStep/2;
             if (!isSpittingFire && !isSpittingFireBall)
             {
-                position.X += direction * (isWinded ? 0 : VV);
+                position.X += direction * (isWinded ? 0 : walkStep);
                 if (position.X > 6150 || position.X < 5000)
                 {
                     direction = direction * (-1);
-                    position.X += direction * (isWinded ? 0 : VV);
+                    position.X += direction * (isWinded ? 0 : walkStep);
                 }
             }
             else
@@ -1118,7 +1118,7 @@ namespace Cast_Of_The_Seven_Godsends
                         else direction = 1;
                     }
 
-                    position.X += direction * (isWinded ? 0 : VV);
+                    position.X += direction * (isWinded ? 0 : walkStep);
 
                     if (position.X > 6150) position.X = 6150;
                     if (position.X < 5000) position.X = 5000;

@@ -519,9 +519,6 @@ namespace Cast_Of_The_Seven_Godsends
                                 if (item.CustomProperties.ContainsKey("noShadow"))
                                     gr.drawShadow = false;
 
-                                // search for item position
-                                int blol = bg.Items.IndexOf(item);
-
                                 // SETTING SEGMENT POINTS
 
                                 // if it's the first point of the shape
