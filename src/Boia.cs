@@ -156,9 +156,7 @@ namespace Cast_Of_The_Seven_Godsends
                 float x_ = float.Parse(values[0]);
                 float y_ = float.Parse(values[1]);
 
-                Vector2 finalPos = new Vector2(x_, y_);
-                
-                traiettoria.Add(finalPos);
+                traiettoria.Add(new Vector2(x_, y_));
             }
             tr.Close(); tr.Dispose();
 
@@ -189,8 +187,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             position.Y = -700;
             int stepMaxMove = n.Next();
-            int posxMid = n.Next(8240, 13536);
-            position = new Vector2(posxMid, position.Y);
+            position = new Vector2(n.Next(8240, 13536), position.Y);
             facing = -1;
             direction = -1;
             hitPoints = 150;
@@ -502,8 +499,7 @@ namespace Cast_Of_The_Seven_Godsends
                 bool stillActive = false;
                 foreach (Weapon b in Bullet)
                 {
-                    var item = b;
-                    if (item.isActive) stillActive = true;
+                    if (b.isActive) stillActive = true;
                 }
                 if (stillActive == false) isActive = false;
             }

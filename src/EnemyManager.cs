@@ -1094,8 +1094,7 @@ namespace Cast_Of_The_Seven_Godsends
                                     if (driadeChosenSpawnPoint[chosenN].driadeSpawnPoint.X > 17000 || driadeChosenSpawnPoint[chosenN].driadeSpawnPoint.X < 14000) deltaX = random.Next(-250, 250); else deltaX = random.Next(-50, 50);
                                     driade[i].position.X += deltaX;
                                     driade[i].velocity.X = random.Next(50, 250) + 50;
-                                    int chosen = driadeChosenSpawnPoint[chosenN].spawnPointNumber;
-                                    driade[i].spawnPointNumber = chosen;
+                                    driade[i].spawnPointNumber = driadeChosenSpawnPoint[chosenN].spawnPointNumber;
                                     driadeSpawn[driade[i].spawnPointNumber].driadePointSpawning = true;
 
                                     if (driadeChosenSpawnPoint[chosenN].driadeSpawnPoint.X < kandar.Position.X)

@@ -286,8 +286,7 @@ namespace Cast_Of_The_Seven_Godsends
                 String[] tmpStr = tmp.Split(new char[] {','});
                 float x = float.Parse(tmpStr[0]);
                 float y = float.Parse(tmpStr[1]);
-                Vector2 v = new Vector2(x, y);
-                tmpV.Add(v);
+                tmpV.Add(new Vector2(x, y));
             }
             tr.Close();
             tr.Dispose();

@@ -34,8 +34,7 @@ namespace Cast_Of_The_Seven_Godsends
             animationOffList = new List<AnimationStruct>(50);
             for (int i = 0; i < 50; i++)
             {
-                AnimationStruct aClosed = new AnimationStruct();
-                animationOffList.Add(aClosed);
+                animationOffList.Add(new AnimationStruct());
             }
         }
 

@@ -2090,11 +2090,8 @@ namespace Cast_Of_The_Seven_Godsends
         /// <returns></returns>
         int GetRandomArmour(int[] armourTaken, int kandarWear, int min, int max)
         {
-            int randomArmour = 0;
-
             // Nuovo sorteggio
-            randomArmour = r.Next(min, max + 1);
-            return randomArmour;
+            return r.Next(min, max + 1);
         }
         /// <summary>
         /// Nell'eventualità di arma randomica, Kandar ne aveva una fissa, con questa funzione se ne otterrà una a caso ma che non ricada

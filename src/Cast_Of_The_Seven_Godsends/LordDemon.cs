@@ -299,8 +299,7 @@ namespace Cast_Of_The_Seven_Godsends
                                
                 float x = float.Parse(splitData[0]);
                 float y = float.Parse(splitData[1]);
-                Vector2 punto = new Vector2(x,y);
-                resultList.Add(punto);
+                resultList.Add(new Vector2(x,y));
             }
             textReader.Close();
             textReader.Dispose();
@@ -1162,8 +1161,7 @@ namespace Cast_Of_The_Seven_Godsends
             this.spriteShadow.FrameIndex = this.sprite.FrameIndex;
             if (!this.isFlying && !this.isShootingFromAbove && !this.isBackToGround && !this.isJumpingToFly)
             {
-                int fr = spriteShadow.FrameIndex;
-                Rectangle srcShadow = new Rectangle(fr * this.spriteShadow.Animation.Texture.Height, 0,
+                Rectangle srcShadow = new Rectangle(spriteShadow.FrameIndex * this.spriteShadow.Animation.Texture.Height, 0,
                     this.spriteShadow.Animation.Texture.Height, this.spriteShadow.Animation.Texture.Height);
                 this.posShadow.X = this.position.X - 350f - 350f;
                 if (this.isWaitingForKandar) this.posShadow.X = this.position.X - 350f - 300f;

@@ -307,8 +307,7 @@ namespace Cast_Of_The_Seven_Godsends {
                 string[] splittedLine = currentLine.Split(new char[] { ',' });
                 float x = Single.Parse(splittedLine[0]);
                 float y = Single.Parse(splittedLine[1]);
-                Vector2 pt = new Vector2(x, y);
-                pts.Add(pt);
+                pts.Add(new Vector2(x, y));
             }
             reader.Close();
             reader.Dispose();
@@ -1116,20 +1115,16 @@ namespace Cast_Of_The_Seven_Godsends {
         private void Dies(Cinemation cine, AudioManager audio, GameTime gt) {
             isGettinHit = false;
             timeToDie += (float) gt.ElapsedGameTime.TotalSeconds;
-            Bullet b;
             foreach (Weapon a in cloudBullet) {
-                b = a;
-                b.isActive = false;
+                a.isActive = false;
             }
 
             foreach (Weapon a in waveBullet) {
-                b = a;
-                b.isActive = false;
+                a.isActive = false;
             }
 
             foreach (Weapon a in bombBullet) {
-                b = a;
-                b.isActive = false;
+                a.isActive = false;
             }
 
             if (timeToDie < maxTimeToDie) {
@@ -1158,18 +1153,14 @@ namespace Cast_Of_The_Seven_Godsends {
 
         public override void DrawAdditiveWeapon(SpriteBatch sb, GameTime gameTime, Vector2 cameraPosition, bool isGameAnimatingSprites) {
             if (isDying) return;
-            Bullet b;
             foreach (Weapon a in bombBullet) {
-                b = a;
-                b.Draw(sb, gameTime, isGameAnimatingSprites);
+                a.Draw(sb, gameTime, isGameAnimatingSprites);
             }
             foreach (Weapon a in cloudBullet) {
-                b = a;
-                b.Draw(sb, gameTime, isGameAnimatingSprites);
+                a.Draw(sb, gameTime, isGameAnimatingSprites);
             }
             foreach (Weapon a in waveBullet) {
-                b = a;
-                b.Draw(sb, gameTime, isGameAnimatingSprites);
+                a.Draw(sb, gameTime, isGameAnimatingSprites);
             }
         }
 
@@ -1203,18 +1194,14 @@ namespace Cast_Of_The_Seven_Godsends {
 
                 color = Color.White;
 
-                Bullet b;
                 foreach (Weapon a in bombBullet) {
-                    b = a;
-                    b.Draw(sb, gameTime, isGameAnimatingSprites);
+                    a.Draw(sb, gameTime, isGameAnimatingSprites);
                 }
                 foreach (Weapon a in cloudBullet) {
-                    b = a;
-                    b.Draw(sb, gameTime, isGameAnimatingSprites);
+                    a.Draw(sb, gameTime, isGameAnimatingSprites);
                 }
                 foreach (Weapon a in waveBullet) {
-                    b = a;
-                    b.Draw(sb, gameTime, isGameAnimatingSprites);
+                    a.Draw(sb, gameTime, isGameAnimatingSprites);
                 }
 
                 if (isFlamed) {

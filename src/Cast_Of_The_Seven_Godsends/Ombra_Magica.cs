@@ -306,8 +306,7 @@ namespace Cast_Of_The_Seven_Godsends
                 float x = float.Parse(values[0]);
                 float y = float.Parse(values[1]);
 
-                Vector2 punto = new Vector2(x, y);
-                traj.Add(punto);
+                traj.Add(new Vector2(x, y));
             }
             reader.Close();
             reader.Dispose();

@@ -414,12 +414,11 @@ namespace Cast_Of_The_Seven_Godsends
             Vector2 translatedPoint = new Vector2();
             translatedPoint.X = point.X - pivot.X;
             translatedPoint.Y = point.Y - pivot.Y;
-            Vector2 rotatedPoint = new Vector2
+            return new Vector2
             {
                 X = translatedPoint.X * cosRadians - translatedPoint.Y * sinRadians + pivot.X,
                 Y = translatedPoint.X * sinRadians + translatedPoint.Y * cosRadians + pivot.Y
             };
-            return rotatedPoint;
         }
         public void Update(int levelNumber, Player kandar, GameTime gameTime, Cinemation cine, 
             LightingManager fulminiManager, bool isInPause, 
@@ -904,8 +903,7 @@ namespace Cast_Of_The_Seven_Godsends
         private Vector3 RandomPointOnLongDistance(float xL, float yL, float zL)
         {
 
-            int randx = random.Next(-800, 800);
-            return new Vector3(xL+randx, yL, zL);
+            return new Vector3(xL+random.Next(-800, 800), yL, zL);
         }
 
         public void BeginDrawDistortion(GameTime gameTime)

@@ -277,8 +277,7 @@ namespace Cast_Of_The_Seven_Godsends
             isBlocked = false;
             position.Y = -700;
             n.Next();
-            int rand = n.Next(8240, 13536);
-            position = new Vector2(rand, position.Y);
+            position = new Vector2(n.Next(8240, 13536), position.Y);
             facing = -1;
             direction = -1;
             hitPoints = 16*10;

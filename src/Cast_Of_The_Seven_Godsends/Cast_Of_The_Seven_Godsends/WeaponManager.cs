@@ -195,9 +195,7 @@ namespace Cast_Of_The_Seven_Godsends
                 String[] v2 = line.Split(new char[] { ',' });
                 float x = float.Parse(v2[0]);
                 float y = float.Parse(v2[1]);
-                Vector2 v = new Vector2(x, y);
-
-                traiettoria.Add(v);
+                traiettoria.Add(new Vector2(x, y));
             }
             traiettoria = traiettoria.Where(x => x != Vector2.Zero).ToList();
             tr.Close();

@@ -197,8 +197,7 @@ namespace Cast_Of_The_Seven_Godsends
                 string[] contenuti = linea.Split(',');
                 float x = float.Parse(contenuti[0]);
                 float y = float.Parse(contenuti[1]);
-                Vector2 vv = new Vector2(x, y);
-                lv.Add(vv);
+                lv.Add(new Vector2(x, y));
             }
 
             reader.Close();

@@ -237,8 +237,7 @@ namespace Cast_Of_The_Seven_Godsends
             isSpawning = true;
 
             n.Next();
-            var k = spawnPoints.Where(u => u.pX > kandarPos.X - 1400 && u.pX < kandarPos.X + 1400 && u.pY > kandarPos.Y - 400 && u.pY < kandarPos.Y + 400);
-            var spawnList = k.ToArray();
+            var spawnList = spawnPoints.Where(u => u.pX > kandarPos.X - 1400 && u.pX < kandarPos.X + 1400 && u.pY > kandarPos.Y - 400 && u.pY < kandarPos.Y + 400).ToArray();
 
             if (spawnList.Length > 0)
             {

@@ -3508,9 +3508,7 @@ namespace Cast_Of_The_Seven_Godsends
                 float x = float.Parse(fields[0]);
                 float y = float.Parse(fields[1]);
 
-                Vector2 indexToAdd = new Vector2(x, y);
-
-                ListTemp.Add(indexToAdd);
+                ListTemp.Add(new Vector2(x, y));
             }
 
             read.Close(); read.Dispose();

@@ -12,7 +12,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 SteamUserStats.SetAchievement(achievName);
             }
-            catch (Exception e) { var k = e.ToString(); }// devo prevenire crash quando steam non è attivo
+            catch (Exception) { }// devo prevenire crash quando steam non è attivo
         }
     }
 }

@@ -106,8 +106,7 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 String[] ris = s.Split(',');
                 float x = float.Parse(ris[0]), y = float.Parse(ris[1]);
-                Vector2 v = new Vector2(x, y);
-                tr.Add(v);
+                tr.Add(new Vector2(x, y));
             }
             txrdr.Close();
             txrdr.Dispose();
@@ -146,8 +145,7 @@ namespace Cast_Of_The_Seven_Godsends
             isBurning = false;
 
             n.Next();
-            int ran = n.Next(8240, 13536);
-            position = new Vector2(ran, position.Y);
+            position = new Vector2(n.Next(8240, 13536), position.Y);
             facing = -1;
             direction = -1;
 

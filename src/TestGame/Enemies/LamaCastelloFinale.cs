@@ -212,8 +212,7 @@ namespace Cast_Of_The_Seven_Godsends
             double angle = speed * Math.PI;
             float x = (float)Math.Cos(angle);
             float y = (float)Math.Sin(angle);
-            Vector2 ret = new Vector2(xL + x * 2, yL + y * 2);
-            return ret;
+            return new Vector2(xL + x * 2, yL + y * 2);
         }
 
         public override void Attack()

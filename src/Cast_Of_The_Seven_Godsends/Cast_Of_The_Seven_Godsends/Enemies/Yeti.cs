@@ -190,8 +190,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             position.Y = -700;
             n.Next();
-            int ranX = n.Next(8240,13536);
-            position = new Vector2(ranX, position.Y);
+            position = new Vector2(n.Next(8240,13536), position.Y);
             facing = -1;
             direction = -1;
             hitPoints = 150;

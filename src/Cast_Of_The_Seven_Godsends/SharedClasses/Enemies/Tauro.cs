@@ -284,8 +284,7 @@ namespace Cast_Of_The_Seven_Godsends
             position.Y = -700;
             Random ran = new Random((int)DateTime.Now.Ticks);
             ran.Next();
-            int rx = ran.Next(8240, 13536);
-            position = new Vector2(rx, position.Y);
+            position = new Vector2(ran.Next(8240, 13536), position.Y);
             facing = -1;
             direction = -1; 
 

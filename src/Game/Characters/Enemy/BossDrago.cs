@@ -516,10 +516,9 @@ namespace Cast_Of_The_Seven_Godsends
             float cosRadians = (float)Math.Cos(radians);
             float sinRadians = (float)Math.Sin(radians);
 
-            var newPoint = new Vector2(
+            return new Vector2(
                 (point.X * cosRadians) - (point.Y * sinRadians),
                 (point.X * sinRadians) + (point.Y * cosRadians));
-            return newPoint;
         }
 
         public void ShootFireBall(int f, int g, int h, Player kandar, GameTime gameTime, Cinemation cine)
@@ -801,9 +800,8 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (isWinded)
             {
-                foreach (var w in fballShot)
+                foreach (Weapon m in fballShot)
                 {
-                    Weapon m = w;
                     if (m.isActive)
                     {
                         m.isActive = false;
@@ -822,9 +820,8 @@ namespace Cast_Of_The_Seven_Godsends
                 if (isWinded || (v.name == 5 && v.armourKind != 7 && v.armourKind != 5 && v.armourKind != 4 && v.armourKind != 8) ||
                     v.name == 35 || v.name == 33 || v.name == 32 || v.name == 40 || v.name == 643)
                 {
-                    foreach (var w in fballShot)
+                    foreach (Weapon m in fballShot)
                     {
-                        Weapon m = w;
                         if (m.isActive)
                         {
                             if (isWinded || m.HitBox.Intersects(v.HitBox))
