@@ -161,7 +161,7 @@ namespace Cast_Of_The_Seven_Godsends
 
 
         //Funzione di primo settaggio variabili
-        public void startUp(Vector2 playerPos, int Direction, bool mago)
+        public void startUp(Vector2 spawnPos, int Direction, bool mago)
         {
             //Chiama gli startup del nemico
             StartUp();
@@ -179,7 +179,7 @@ namespace Cast_Of_The_Seven_Godsends
             isBurning = false;
             rotation = 0;
             scale = 1;
-            position = playerPos;
+            position = spawnPos;
             direction = Direction;
 
             vSpd = -4f;

@@ -1169,7 +1169,7 @@ namespace Cast_Of_The_Seven_Godsends
                     else
                     {
                         #region Variables of level six
-                        const int xx = 85;
+                        const int pointsPerSegment = 85;
                         #endregion
 
                         if(this.isTrasformingInGrifone)
@@ -1204,7 +1204,7 @@ namespace Cast_Of_The_Seven_Godsends
                                 points[4] = new Vector2(26835, kandar.Position.Y - 200);
                                 points[5] = new Vector2(27454, kandar.Position.Y + 200);
                                 points[6] = new Vector2(27835, kandar.Position.Y);
-                                splinePoints = GeneratePath(points, xx);
+                                splinePoints = GeneratePath(points, pointsPerSegment);
                                 hitPoints = 200;
                                 walkCountCatmull = 0;
                             }
@@ -1257,7 +1257,7 @@ namespace Cast_Of_The_Seven_Godsends
                             points[4] = new Vector2(9035, kandar.Position.Y - 200);
                             points[5] = new Vector2(10054, kandar.Position.Y + 200);
                             points[6] = new Vector2(9535, kandar.Position.Y);
-                            splinePoints = GeneratePath(points, xx);
+                            splinePoints = GeneratePath(points, pointsPerSegment);
                             hitPoints = 200;
                             #endregion
                         }
@@ -1406,7 +1406,7 @@ namespace Cast_Of_The_Seven_Godsends
                                                     points[4] = new Vector2(26835, kandar.Position.Y - 200);
                                                     points[5] = new Vector2(27454, kandar.Position.Y + 200);
                                                     points[6] = new Vector2(27835, kandar.Position.Y - 0);
-                                                    splinePoints = GeneratePath(points, xx*2);
+                                                    splinePoints = GeneratePath(points, pointsPerSegment*2);
 
                                                 }
                                                 else
@@ -1418,7 +1418,7 @@ namespace Cast_Of_The_Seven_Godsends
                                                     points[4] = new Vector2(9335, kandar.Position.Y - 200);
                                                     points[5] = new Vector2(10054, kandar.Position.Y + 200);
                                                     points[6] = new Vector2(9535, kandar.Position.Y);
-                                                    splinePoints = GeneratePath(points, xx);
+                                                    splinePoints = GeneratePath(points, pointsPerSegment);
                                                 }
 
                                             }
@@ -1465,7 +1465,7 @@ namespace Cast_Of_The_Seven_Godsends
                                                     points[4] = new Vector2(position.X + (kandar.Position.X + (100 * kandar.direction) - position.X) / 1.5f, position.Y + (kandar.Position.Y - position.Y) / 1.5f);
                                                     points[5] = kandar.Position;
                                                     points[6] = kandar.Position;
-                                                    splinePoints = GeneratePath(points, xx);
+                                                    splinePoints = GeneratePath(points, pointsPerSegment);
                                                 }
                                                 if (Math.Abs(position.X - kandar.Position.X) < 150 && Math.Abs(position.Y - kandar.Position.Y) < 100)
                                                     if (walkAnimation != cerberoFireAnimation)
