@@ -555,7 +555,7 @@ namespace Cast_Of_The_Seven_Godsends
 
                     if (isBlackHoled)
                     {
-                        float m = ((kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X));
+                        float m = (kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X);
                         float q = 0;
                         q = -Position.X * m + Position.Y;
                         int directionX = -1;
@@ -710,7 +710,7 @@ namespace Cast_Of_The_Seven_Godsends
             float m;
             foreach (GroundTile u in s)
             {
-                m = ((u.pointB.Y - u.pointA.Y) / (u.pointB.X - u.pointA.X));
+                m = (u.pointB.Y - u.pointA.Y) / (u.pointB.X - u.pointA.X);
                 if (LeftFoot.Y >= (float)Math.Round(u.pointA.Y + m * (LeftFoot.X - u.pointA.X)) &&
                     LeftFoot.Y <= (float)Math.Round(u.pointA.Y + m * (LeftFoot.X - u.pointA.X)) + 25 ||
                     LeftFoot.Y <= (float)Math.Round(u.pointA.Y + m * (LeftFoot.X - u.pointA.X)) &&

@@ -424,7 +424,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (isBlackHoled)
             {
-                float m = ((kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X));
+                float m = (kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X);
                 float b = -(Position.X) * m + Position.Y;
                 int dir = -1;
                 if (kandar.blackHolePos.X > Position.X) dir = 1;
@@ -587,7 +587,7 @@ namespace Cast_Of_The_Seven_Godsends
             foreach (GroundTile g in grToCheck)
             {
 
-                float m = ((g.pointB.Y - g.pointA.Y) / (g.pointB.X - g.pointA.X));
+                float m = (g.pointB.Y - g.pointA.Y) / (g.pointB.X - g.pointA.X);
 
                 if ((LeftFoot.Y >= (float)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y <= (float)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) + 15) ||
                     (LeftFoot.Y <= (float)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y >= (float)Math.Round(g.pointA.Y + m * (LeftFoot.X - g.pointA.X)) - 15))

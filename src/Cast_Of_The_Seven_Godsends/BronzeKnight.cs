@@ -879,7 +879,7 @@ namespace Cast_Of_The_Seven_Godsends
                 GroundTile test = pavimento;
                 if (test != null)
                 {
-                    float m = ((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
+                    float m = (test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X);
                     if (
                     direction == 1 && !test.notBlockJump && ((test.pointA.X >= RightFoot.X - 40) && (test.pointA.X <= RightFoot.X) &&
                         (((test.pointA.Y <= (LeftHead.Y)) &&
@@ -928,7 +928,7 @@ namespace Cast_Of_The_Seven_Godsends
             foreach (GroundTile pavimento in grToCheck)
             {
                 GroundTile test = pavimento;
-                float m = ((test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X));
+                float m = (test.pointB.Y - test.pointA.Y) / (test.pointB.X - test.pointA.X);
                 if (((LeftFoot.Y >= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X))) &&
                     (LeftFoot.Y <= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X)) + 25)) ||
                     ((LeftFoot.Y <= Math.Round(test.pointA.Y + m * (LeftFoot.X - test.pointA.X))) &&

@@ -440,7 +440,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isBlackHoled)
             {
                 isGettinHit = false;
-                float m = ((kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X));
+                float m = (kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X);
                 float q = -this.Position.X * m + this.Position.Y;
                 int way = -1;
                 if (kandar.blackHolePos.X > this.Position.X)
@@ -601,7 +601,7 @@ namespace Cast_Of_The_Seven_Godsends
             }
             foreach (GroundTile gr in grToCheck)
             {
-                float m = ((gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X));
+                float m = (gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X);
                 if ((this.LeftFoot.Y >= (float)Math.Round(gr.pointA.Y + m * (this.LeftFoot.X - gr.pointA.X)) &&
                     this.LeftFoot.Y <= (float)Math.Round(gr.pointA.Y + m * (this.LeftFoot.X - gr.pointA.X)) + 55f) ||
                     (this.LeftFoot.Y <= (float)Math.Round(gr.pointA.Y + m * (this.LeftFoot.X - gr.pointA.X)) &&

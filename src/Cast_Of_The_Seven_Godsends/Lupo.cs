@@ -637,7 +637,7 @@ namespace Cast_Of_The_Seven_Godsends
             var validGT = ground.Where(u => u.pointA.X >= LeftFoot.X && u.pointA.X <= RightFoot.X || u.pointA.X <= LeftFoot.X && u.pointB.X >= RightFoot.X || u.pointB.X <= RightFoot.X && u.pointB.X >= LeftFoot.X);
             foreach (GroundTile gt in validGT)
             {
-                float m = ((gt.pointB.Y - gt.pointA.Y) / (gt.pointB.X - gt.pointA.X));
+                float m = (gt.pointB.Y - gt.pointA.Y) / (gt.pointB.X - gt.pointA.X);
                 if (LeftFoot.Y >= (float)Math.Round(gt.pointA.Y + m * (LeftFoot.X - gt.pointA.X)) && LeftFoot.Y <= (float)Math.Round(gt.pointA.Y + m * (LeftFoot.X - gt.pointA.X)) + 50 || 
                     LeftFoot.Y <= (float)Math.Round(gt.pointA.Y + m * (LeftFoot.X - gt.pointA.X)) && LeftFoot.Y >= (float)Math.Round(gt.pointA.Y + m * (LeftFoot.X - gt.pointA.X) - 50))
                 {

@@ -634,11 +634,11 @@ namespace Cast_Of_The_Seven_Godsends
             {
                 if (!t.isKillingPlayer && !t.cannotWalk)
                 {
-                    m = ((t.pointB.Y - t.pointA.Y) / (t.pointB.X - t.pointA.X));
-                    if ((lFoot.Y >= (float)Math.Round((t.pointA.Y + (m * (lFoot.X - t.pointA.X))))
-                        && lFoot.Y <= (float)Math.Round((t.pointA.Y + (m * (lFoot.X - t.pointA.X)))) + 35)
-                        || (lFoot.Y <= (float)Math.Round((t.pointA.Y + (m * (lFoot.X - t.pointA.X))))
-                        && lFoot.Y >= (float)Math.Round((t.pointA.Y + (m * (lFoot.X - t.pointA.X)))) - 35))
+                    m = (t.pointB.Y - t.pointA.Y) / (t.pointB.X - t.pointA.X);
+                    if ((lFoot.Y >= (float)Math.Round(t.pointA.Y + (m * (lFoot.X - t.pointA.X)))
+                        && lFoot.Y <= (float)Math.Round(t.pointA.Y + (m * (lFoot.X - t.pointA.X))) + 35)
+                        || (lFoot.Y <= (float)Math.Round(t.pointA.Y + (m * (lFoot.X - t.pointA.X)))
+                        && lFoot.Y >= (float)Math.Round(t.pointA.Y + (m * (lFoot.X - t.pointA.X))) - 35))
                     {
                         if ((lFoot.X < t.pointA.X && Math.Abs(m) <= 0.5f && RightFoot.X > t.pointA.X && RightFoot.X <= t.pointB.X)
                             || (lFoot.X >= t.pointA.X && lFoot.X <= t.pointB.X && RightFoot.X >= t.pointB.X)

@@ -1091,7 +1091,7 @@ namespace Cast_Of_The_Seven_Godsends {
             IEnumerable<GroundTile> rightGround = ground.Where(u => (u.pointA.X >= LeftFoot.X) && (u.pointA.X <= RightFoot.X) || (u.pointA.X <= LeftFoot.X) && (u.pointB.X >= RightFoot.X) || (u.pointB.X <= RightFoot.X) && (u.pointB.X >= LeftFoot.X));
             float slope;
             foreach (GroundTile a in rightGround) {
-                slope = ((a.pointB.Y - a.pointA.Y) / (a.pointB.X - a.pointA.X));
+                slope = (a.pointB.Y - a.pointA.Y) / (a.pointB.X - a.pointA.X);
                 if ((LeftFoot.Y >= (float) System.Math.Round(a.pointA.Y + slope * (LeftFoot.X - a.pointA.X)))
                     && LeftFoot.Y <= ((float) System.Math.Round(a.pointA.Y + slope * (LeftFoot.X - a.pointA.X)) + 15) ||
                     (LeftFoot.Y <= (float) System.Math.Round(a.pointA.Y + slope * (LeftFoot.X - a.pointA.X)))

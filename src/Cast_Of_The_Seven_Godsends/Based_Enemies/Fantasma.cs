@@ -237,7 +237,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (this.isBlackHoled)
             {
                 this.isGettinHit = false;
-                float m = ((kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X));
+                float m = (kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X);
                 float q = ((0 - this.Position.X) * m) + this.Position.Y;
                 int z = -1; if (kandar.blackHolePos.X > this.Position.X) z = 1;
 

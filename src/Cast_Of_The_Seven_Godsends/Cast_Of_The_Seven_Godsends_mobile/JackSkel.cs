@@ -437,7 +437,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isBlackHoled)
             {
                 isGettinHit = false;
-                float slope = ((kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X));
+                float slope = (kandar.blackHolePos.Y - Position.Y) / (kandar.blackHolePos.X - Position.X);
                 float yIntercept = -Position.X * slope + Position.Y;
                 int signX = -1;
                 if (kandar.blackHolePos.X > Position.X)
@@ -568,7 +568,7 @@ namespace Cast_Of_The_Seven_Godsends
 
             foreach (var item in groundUnvertical)
             {
-                var slope = ((item.pointB.Y - item.pointA.Y) / (item.pointB.X - item.pointA.X));
+                var slope = (item.pointB.Y - item.pointA.Y) / (item.pointB.X - item.pointA.X);
 
                 if ((LeftFoot.Y >= Math.Round(item.pointA.Y + slope * (LeftFoot.X - item.pointA.X)) &&
                     LeftFoot.Y <= Math.Round(item.pointA.Y + slope * (LeftFoot.X - item.pointA.X)) + 25) ||

@@ -552,7 +552,7 @@ namespace Cast_Of_The_Seven_Godsends
                 if (isBlackHoled)
                 {
                     isGettinHit = false;
-                    float GradAngle = ((kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X));
+                    float GradAngle = (kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X);
                     float k = (-(position.X * GradAngle) + position.Y);
                     int dirtemp = -1;
                     if (kandar.blackHolePos.X > position.X) dirtemp = 1;

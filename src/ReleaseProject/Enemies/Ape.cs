@@ -254,7 +254,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (isBlackHoled)
             {
-                float m = ((kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X));
+                float m = (kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X);
                 float q = -position.X * m + position.Y;
 
                 int sign = -1;

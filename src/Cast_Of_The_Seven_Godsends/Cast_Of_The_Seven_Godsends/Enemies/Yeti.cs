@@ -845,7 +845,7 @@ namespace Cast_Of_The_Seven_Godsends
             float angular;
             foreach (GroundTile u in X)
             {
-                angular = ((u.pointB.Y - u.pointA.Y) / ((u.pointB.X - u.pointA.X)));
+                angular = (u.pointB.Y - u.pointA.Y) / ((u.pointB.X - u.pointA.X));
                 if ((LeftFoot.Y >= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) && LeftFoot.Y <= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) + 50) ||
                     (LeftFoot.Y <= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) && LeftFoot.Y >= (float)Math.Round(u.pointA.Y + angular * (LeftFoot.X - u.pointA.X)) - 25))
                 {

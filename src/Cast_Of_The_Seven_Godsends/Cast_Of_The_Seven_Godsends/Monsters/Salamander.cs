@@ -293,7 +293,7 @@ namespace Cast_Of_The_Seven_Godsends
             if (isBlackHoled)
             {
                 isGettinHit = false;
-                float m = ((kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X));
+                float m = (kandar.blackHolePos.Y - position.Y) / (kandar.blackHolePos.X - position.X);
                 float q = (-position.X * m) + position.Y;
                 int forwardDir = -1;
                 if (kandar.blackHolePos.X > position.X) forwardDir = 1;
@@ -426,7 +426,7 @@ namespace Cast_Of_The_Seven_Godsends
                 || (u.pointB.X <= RightFoot.X && u.pointB.X >= LeftFoot.X));
             foreach (GroundTile tile in nearTiles)
             {
-                float slope = ((tile.pointB.Y - tile.pointA.Y) / (tile.pointB.X - tile.pointA.X));
+                float slope = (tile.pointB.Y - tile.pointA.Y) / (tile.pointB.X - tile.pointA.X);
                 float groundY = (float)Math.Round(tile.pointA.Y + slope * (LeftFoot.X - tile.pointA.X));
                 if ((LeftFoot.Y >= groundY && LeftFoot.Y <= groundY + 50) || (LeftFoot.Y <= groundY && LeftFoot.Y >= groundY - 50))
                 {

@@ -786,7 +786,7 @@ namespace Cast_Of_The_Seven_Godsends
             foreach (GroundTile gr in grToCheck)
             {
                 if (gr.isKillingPlayer == true) continue;
-                sloap = ((gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X));
+                sloap = (gr.pointB.Y - gr.pointA.Y) / (gr.pointB.X - gr.pointA.X);
                 if ((lFoot.Y >= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) && lFoot.Y <= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) + 35) ||
                     (lFoot.Y <= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) && lFoot.Y >= (float)Math.Round(gr.pointA.Y + sloap * (lFoot.X - gr.pointA.X)) - 35))
                 {

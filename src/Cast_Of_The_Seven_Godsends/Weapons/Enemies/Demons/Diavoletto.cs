@@ -197,7 +197,7 @@ namespace Cast_Of_The_Seven_Godsends
         {
             if (this.isBlackHoled)
             {
-                float angAlfa = ((kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X));
+                float angAlfa = (kandar.blackHolePos.Y - this.Position.Y) / (kandar.blackHolePos.X - this.Position.X);
                 float bBeta = -(this.Position.X) * angAlfa + this.Position.Y;
                 int xOption = (-1);
                 if (kandar.blackHolePos.X > this.Position.X)

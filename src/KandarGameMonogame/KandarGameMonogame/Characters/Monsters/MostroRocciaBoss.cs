@@ -1191,7 +1191,7 @@ namespace Cast_Of_The_Seven_Godsends {
             IEnumerable<GroundTile> gtNormal = ground.Where(u => (u.pointA.X >= LeftFoot.X && u.pointA.X <= RightFoot.X) ||
                      (u.pointA.X <= LeftFoot.X && u.pointB.X >= RightFoot.X) || (u.pointB.X <= RightFoot.X && u.pointB.X >= LeftFoot.X));
             foreach (GroundTile g in gtNormal) {
-                float slope = ((g.pointB.Y - g.pointA.Y) / (g.pointB.X - g.pointA.X));
+                float slope = (g.pointB.Y - g.pointA.Y) / (g.pointB.X - g.pointA.X);
 
                 if ((LeftFoot.Y >= Math.Round(g.pointA.Y + slope * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y <= Math.Round(g.pointA.Y + slope * (LeftFoot.X - g.pointA.X)) + 15)
                      || (LeftFoot.Y <= Math.Round(g.pointA.Y + slope * (LeftFoot.X - g.pointA.X)) && LeftFoot.Y >= Math.Round(g.pointA.Y + slope * (LeftFoot.X - g.pointA.X)) - 15)) {
