@@ -497,63 +497,63 @@ namespace Cast_Of_The_Seven_Godsends
                     bonusFactor = 10;
                     isActive = false;
                 }
+            }
 
 
-                for (int i = 0; i < Corpo.Length; i++)
+            for (int i = 0; i < Corpo.Length; i++)
+            {
+                if (Corpo[i].isActive)
                 {
-                    if (Corpo[i].isActive)
+                    if (CollisionCheckBox.Intersects(HitBox(Corpo[i])))
                     {
-                        if (CollisionCheckBox.Intersects(HitBox(Corpo[i])))
-                        {
-                            if (damage > 0)
-                            {
-                                sHit.Clear(); sHit.Append("-" + (damage * 10));
-                                txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y - 20), 5f, Color.Red, true, 1, true);
-                                audio.PlaySound(hitSoundI);
-                            }
-                            Corpo[i].hitPoints -= damage;
-
-                            if (Corpo[i].hitPoints <= 0)
-                            {
-                                for (int j = i; j < Corpo.Length; j++)
-                                {
-                                    if (Corpo[j].isActive)
-                                    {
-                                        cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1, Color.White, 0);
-                                        deathColor = Color.White;
-                                        Corpo[j].isActive = false;
-                                        cine.Add(deathAnimation, Corpo[j].position, spriteCorpo, facing, 1, deathColor, 0);
-
-                                        mustReleaseBonus = true;
-                                    }
-                                }
-                                if (Coda.isActive)
-                                {
-                                    Coda.isActive = false;
-                                    cine.Add(deathAnimation, Coda.position, spriteCorpo, facing, 1, deathColor, 0);
-                                }
-                            }
-                        }
-                    }
-                }
-
-                if (CollisionCheckBox.Intersects(HitBox(Coda)))
-                {
-                    if (Coda.isActive)
-                    {
-                        Testa.hitPoints -= damage;
                         if (damage > 0)
                         {
                             sHit.Clear(); sHit.Append("-" + (damage * 10));
                             txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y - 20), 5f, Color.Red, true, 1, true);
+                            audio.PlaySound(hitSoundI);
                         }
-                        cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1, Color.White, 0);
+                        Corpo[i].hitPoints -= damage;
 
-                        Coda.isActive = false;
-                        cine.Add(deathAnimation, Coda.position, spriteCorpo, facing, 1, deathColor, 0);
+                        if (Corpo[i].hitPoints <= 0)
+                        {
+                            for (int j = i; j < Corpo.Length; j++)
+                            {
+                                if (Corpo[j].isActive)
+                                {
+                                    cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1, Color.White, 0);
+                                    deathColor = Color.White;
+                                    Corpo[j].isActive = false;
+                                    cine.Add(deathAnimation, Corpo[j].position, spriteCorpo, facing, 1, deathColor, 0);
 
-                        mustReleaseBonus = true;
+                                    mustReleaseBonus = true;
+                                }
+                            }
+                            if (Coda.isActive)
+                            {
+                                Coda.isActive = false;
+                                cine.Add(deathAnimation, Coda.position, spriteCorpo, facing, 1, deathColor, 0);
+                            }
+                        }
                     }
+                }
+            }
+
+            if (CollisionCheckBox.Intersects(HitBox(Coda)))
+            {
+                if (Coda.isActive)
+                {
+                    Testa.hitPoints -= damage;
+                    if (damage > 0)
+                    {
+                        sHit.Clear(); sHit.Append("-" + (damage * 10));
+                        txtToDraw.Add(sHit, 1.5f, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y - 20), 5f, Color.Red, true, 1, true);
+                    }
+                    cine.Add(hitAnimation, new Vector2(CollisionCheckBox.X, CollisionCheckBox.Y), fsprite, facing, 1, Color.White, 0);
+
+                    Coda.isActive = false;
+                    cine.Add(deathAnimation, Coda.position, spriteCorpo, facing, 1, deathColor, 0);
+
+                    mustReleaseBonus = true;
                 }
             }
         }

@@ -424,14 +424,14 @@ namespace Cast_Of_The_Seven_Godsends
                     dest.Y *= 4;
                     offBullet[i].loadTraiettoria(dest, offBullet[i].directionX, 0);
                 }
-            }
-            for (int i = 0; i < 3; i++)
-            {
-                this.Bullet.Add(this.offBullet[0]);
-                offBullet[0].sprite.PlayAnimation(sphereBulletAnimation);
-                this.offBullet[0].Shoot(this.posFire, this.facing, 0);
-                this.Bullet[this.Bullet.Count - 1].Move((float)gameTime.ElapsedGameTime.TotalSeconds, cine);
-                this.offBullet.Remove(this.offBullet[0]);
+                for (int i = 0; i < 3; i++)
+                {
+                    this.Bullet.Add(this.offBullet[0]);
+                    offBullet[0].sprite.PlayAnimation(sphereBulletAnimation);
+                    this.offBullet[0].Shoot(this.posFire, this.facing, 0);
+                    this.Bullet[this.Bullet.Count - 1].Move((float)gameTime.ElapsedGameTime.TotalSeconds, cine);
+                    this.offBullet.Remove(this.offBullet[0]);
+                }
             }
         }
 

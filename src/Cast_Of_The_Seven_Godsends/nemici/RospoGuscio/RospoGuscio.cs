@@ -256,14 +256,14 @@ namespace Cast_Of_The_Seven_Godsends
                             txtToDraw.Add(strEffect, 1f, new Vector2(CollisionBox.X + CollisionBox.Width / 2,
                                 l.Position.Y - 40), 20, Color.Blue, true, l.facing, true);
                         }
-                        else
-                        {
-                            sprite.bAnimationDone = false;
-                            if (!l.isEnemyPassable)
-                                l.isActive = false;
-                            cine.Add(l.bulletMissAnimation, l.Position, l.sprite, facing, 1f, Color.White, 0f);
-                            l.PlayMissSound(audio);
-                        }
+                    }
+                    else
+                    {
+                        sprite.bAnimationDone = false;
+                        if (!l.isEnemyPassable)
+                            l.isActive = false;
+                        cine.Add(l.bulletMissAnimation, l.Position, l.sprite, facing, 1f, Color.White, 0f);
+                        l.PlayMissSound(audio);
                     }
                 }
             }
