@@ -32,6 +32,9 @@ namespace Cast_Of_The_Seven_Godsends.Tests
         static FieldInfo shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic);
         // MonoGame DesktopGL's list of keys down, which Keyboard.GetState() reads.
         static FieldInfo keysDown = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+        // MonoGame's sounds now playing: at 256, SoundEffectInstance.Play throws (InstancePlayLimitException).
+        static System.Collections.IList playingSounds = (System.Collections.IList)typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.SoundEffectInstancePool")
+            .GetField("_playingInstances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 
         public GameFixture()
         {
@@ -76,6 +79,13 @@ namespace Cast_Of_The_Seven_Godsends.Tests
                     totalTime += FrameTime;
                     GameTime gameTime = new GameTime(totalTime, FrameTime);
                     doUpdate.Invoke(Game, new object[] { gameTime });
+                    // Sounds end in real time and these frames come faster (a sound a frame while the level's end counts the time left):
+                    // near the limit, wait for played sounds to end, as the game's own 60 frames a second would.
+                    while (playingSounds.Count > 200)
+                    {
+                        Thread.Sleep(10);
+                        FrameworkDispatcher.Update();
+                    }
                     // Drawing is slow on a software renderer: every 30th frame and the last.
                     if (i % 30 == 29 || i == frames - 1)
                         doDraw.Invoke(Game, new object[] { gameTime });
